@@ -1,0 +1,81 @@
+namespace PELTELOR.ElreVia.Git.UI
+{
+    partial class GitRemoteRemoveParameters
+    {
+        private System.ComponentModel.IContainer components = null;
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && (components != null))
+            {
+                components.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+
+        #region Windows Form Designer generated code
+
+        private void InitializeComponent()
+        {
+            System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(GitRemoteRemoveParameters));
+            this.m_okButton = new System.Windows.Forms.Button();
+            this.m_cancelButton = new System.Windows.Forms.Button();
+            this.m_remoteNameLabel = new System.Windows.Forms.Label();
+            this.m_remoteNameComboBox = new System.Windows.Forms.ComboBox();
+            this.SuspendLayout();
+            // 
+            // m_okButton
+            // 
+            resources.ApplyResources(this.m_okButton, "m_okButton");
+            this.m_okButton.DialogResult = System.Windows.Forms.DialogResult.OK;
+            this.m_okButton.Name = "m_okButton";
+            this.m_okButton.UseVisualStyleBackColor = true;
+            // 
+            // m_cancelButton
+            // 
+            resources.ApplyResources(this.m_cancelButton, "m_cancelButton");
+            this.m_cancelButton.DialogResult = System.Windows.Forms.DialogResult.Cancel;
+            this.m_cancelButton.Name = "m_cancelButton";
+            this.m_cancelButton.UseVisualStyleBackColor = true;
+            // 
+            // m_remoteNameLabel
+            // 
+            resources.ApplyResources(this.m_remoteNameLabel, "m_remoteNameLabel");
+            this.m_remoteNameLabel.Name = "m_remoteNameLabel";
+            // 
+            // m_remoteNameComboBox
+            // 
+            resources.ApplyResources(this.m_remoteNameComboBox, "m_remoteNameComboBox");
+            this.m_remoteNameComboBox.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
+            this.m_remoteNameComboBox.FormattingEnabled = true;
+            this.m_remoteNameComboBox.Name = "m_remoteNameComboBox";
+            this.m_remoteNameComboBox.SelectedIndexChanged += new System.EventHandler(this.m_remoteNameComboBox_SelectedIndexChanged);
+            // 
+            // GitRemoteRemoveParameters
+            // 
+            this.AcceptButton = this.m_okButton;
+            resources.ApplyResources(this, "$this");
+            this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
+            this.CancelButton = this.m_cancelButton;
+            this.Controls.Add(this.m_remoteNameComboBox);
+            this.Controls.Add(this.m_remoteNameLabel);
+            this.Controls.Add(this.m_cancelButton);
+            this.Controls.Add(this.m_okButton);
+            this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
+            this.MaximizeBox = false;
+            this.MinimizeBox = false;
+            this.Name = "GitRemoteRemoveParameters";
+            this.ShowInTaskbar = false;
+            this.SizeGripStyle = System.Windows.Forms.SizeGripStyle.Hide;
+            this.ResumeLayout(false);
+            this.PerformLayout();
+        }
+
+        #endregion
+
+        private System.Windows.Forms.Button m_okButton;
+        private System.Windows.Forms.Button m_cancelButton;
+        private System.Windows.Forms.Label m_remoteNameLabel;
+        private System.Windows.Forms.ComboBox m_remoteNameComboBox;
+    }
+}
