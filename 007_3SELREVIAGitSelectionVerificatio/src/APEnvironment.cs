@@ -1,8 +1,8 @@
 using System;
-using _3S.ElreVia.Core.ComponentModel;
-using _3S.ElreVia.Git.GitIntegration;
+using PELTELOR.ElreVia.Core.ComponentModel;
+using PELTELOR.ElreVia.Git.GitIntegration;
 
-namespace _3S.ELREVIA.Git.SelectionVerificationHook
+namespace PELTELOR.ELREVIA.Git.SelectionVerificationHook
 {
     /// <summary>
     /// Creates the Git selection-verification services on demand, so nothing is resolved until the

@@ -1,13 +1,13 @@
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.Git.GitIntegration;
-using _3S.ElreVia.PlcLogicObject;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Git.GitIntegration;
+using PELTELOR.ElreVia.PlcLogicObject;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 
-namespace _3S.ELREVIA.Git.SelectionVerificationHook
+namespace PELTELOR.ELREVIA.Git.SelectionVerificationHook
 {
     [TypeGuid("{12E1AEC5-38EE-44D4-AC41-4E18DB93F578}")]
     public class DeviceSelectionVerificationHook : IGitSelectionVerificationHook
@@ -67,7 +67,7 @@ namespace _3S.ELREVIA.Git.SelectionVerificationHook
                 // removed. For example, picking a device whose parent and one child also qualify
                 // yields those two nodes.
                 requestSet.ExceptWith(gitSelectionVerificationParameters.Request);
-                gitSelectionVerificationResult.AddToRequest = new _3S.ElreVia.Utilities.LList<IGitVirtualProjectNode>(requestSet);
+                gitSelectionVerificationResult.AddToRequest = new PELTELOR.ElreVia.Utilities.LList<IGitVirtualProjectNode>(requestSet);
             };
 
             return gitSelectionVerificationResult;

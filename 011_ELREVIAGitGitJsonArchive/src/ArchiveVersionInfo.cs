@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
 using ELREVIA.Git.GitJsonArchive.CustomExceptions;
 using ELREVIA.Git.GitJsonArchive.Services;
 

@@ -5,8 +5,8 @@ using System.Reflection;
 using System.ComponentModel;
 
 using ELREVIA.Git.GitJsonArchive.CustomExceptions;
-using __CDS = _3S.ElreVia;
-using _3S.ElreVia.Core;
+using __CDS = PELTELOR.ElreVia;
+using PELTELOR.ElreVia.Core;
 
 namespace ELREVIA.Git.GitJsonArchive
 {

@@ -1,7 +1,7 @@
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
 using ELREVIA.Git.GitArchive;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia.Utilities;
 using ELREVIA.Git.GitJsonArchive.CustomExceptions;
 using ELREVIA.Git.GitJsonArchive.Services;
 using Newtonsoft.Json;

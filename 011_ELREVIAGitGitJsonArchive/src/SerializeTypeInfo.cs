@@ -1,8 +1,8 @@
 using System;
 using System.ComponentModel;
 
-using __CDS = _3S.ElreVia;
-using _3S.ElreVia.Core;
+using __CDS = PELTELOR.ElreVia;
+using PELTELOR.ElreVia.Core;
 
 namespace ELREVIA.Git.GitJsonArchive
 {

@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 using ELREVIA.Git.GitJsonArchive.CustomExceptions;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia.Utilities;
 
 namespace ELREVIA.Git.GitJsonArchive.Services
 {

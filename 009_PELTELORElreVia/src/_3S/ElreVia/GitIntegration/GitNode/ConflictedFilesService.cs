@@ -1,17 +1,17 @@
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Git.GitNode;
-using _3S.ElreVia.Git.Services;
-using _3S.ElreVia.Git.WorkingTree.GitRepository;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Git.GitNode;
+using PELTELOR.ElreVia.Git.Services;
+using PELTELOR.ElreVia.Git.WorkingTree.GitRepository;
+using PELTELOR.ElreVia.Utilities;
 using LibGit2Sharp;
 using System.IO;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Git;
-using _3S.ElreVia.GitShared;
-using _3S.ElreVia.Git.GitIntegration;
-using _3S.ElreVia.Git.WorkingTree;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Git;
+using PELTELOR.ElreVia.GitShared;
+using PELTELOR.ElreVia.Git.GitIntegration;
+using PELTELOR.ElreVia.Git.WorkingTree;
 
-namespace _3S.ElreVia.GitIntegration.GitNode
+namespace PELTELOR.ElreVia.GitIntegration.GitNode
 {
     /// <summary>
     /// Reads the "ours" or "theirs" version of a conflicted object from the index conflict entries

@@ -1,6 +1,6 @@
-using _3S.ElreVia.Git.GitIntegration;
+using PELTELOR.ElreVia.Git.GitIntegration;
 
-namespace _3S.ElreVia.GitIntegration.GitNode
+namespace PELTELOR.ElreVia.GitIntegration.GitNode
 {
     /// <summary>
     /// Information about the content retrieval source and the source of git node.

@@ -2,14 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using JetBrains.Annotations;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Git.GitIntegration;
-using _3S.ElreVia.Git.GitNode;
-using _3S.ElreVia.Git.Services;
-using _3S.ElreVia.GitShared;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Git.GitIntegration;
+using PELTELOR.ElreVia.Git.GitNode;
+using PELTELOR.ElreVia.Git.Services;
+using PELTELOR.ElreVia.GitShared;
+using PELTELOR.ElreVia.Utilities;
 
-namespace _3S.ElreVia.GitIntegration.GitNode
+namespace PELTELOR.ElreVia.GitIntegration.GitNode
 {
     /// <summary>
     /// Implementation of <see cref="IVirtualPSNode"/> using <see cref="IGitNode"/>.

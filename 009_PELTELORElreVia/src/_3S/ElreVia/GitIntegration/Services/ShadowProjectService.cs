@@ -2,20 +2,20 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Git;
-using _3S.ElreVia.Git.GitNode;
-using _3S.ElreVia.GitIntegration.GitNode;
-using _3S.ElreVia.GitShared;
-using _3S.ElreVia.Git.GitIntegration;
-using _3S.ElreVia.Git.Services;
-using _3S.ElreVia.Git.WorkingTree;
-using _3S.ElreVia.Git.WorkingTree.GitRepository;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Git;
+using PELTELOR.ElreVia.Git.GitNode;
+using PELTELOR.ElreVia.GitIntegration.GitNode;
+using PELTELOR.ElreVia.GitShared;
+using PELTELOR.ElreVia.Git.GitIntegration;
+using PELTELOR.ElreVia.Git.Services;
+using PELTELOR.ElreVia.Git.WorkingTree;
+using PELTELOR.ElreVia.Git.WorkingTree.GitRepository;
+using PELTELOR.ElreVia.Utilities;
 using LibGit2Sharp;
 
-namespace _3S.ElreVia.GitIntegration.Services
+namespace PELTELOR.ElreVia.GitIntegration.Services
 {
     /// <summary>
     /// Builds temporary read-only projects from git snapshots and keeps them, keyed by project

@@ -1,5 +1,5 @@
-namespace _3S.ElreVia.Git.WorkingTree.GitRepository {
-    using _3S.ElreVia.Git.GitIntegration;
+namespace PELTELOR.ElreVia.Git.WorkingTree.GitRepository {
+    using PELTELOR.ElreVia.Git.GitIntegration;
     using LibGit2Sharp;
     using System;
 

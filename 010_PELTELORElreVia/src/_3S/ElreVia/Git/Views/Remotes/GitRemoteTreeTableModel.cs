@@ -1,9 +1,9 @@
-using _3S.ElreVia.Controls.Controls;
-using _3S.ElreVia.Git.Infos;
+using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Git.Infos;
 using System.Collections.Generic;
 using System.Windows.Forms;
 
-namespace _3S.ElreVia.Git.Views.Remotes
+namespace PELTELOR.ElreVia.Git.Views.Remotes
 {
     /// <summary>
     /// Two read-only text columns, Name and URL, with one root node per remote.

@@ -1,10 +1,10 @@
-using _3S.ElreVia.Controls.Controls;
-using _3S.ElreVia.Git.Commands;
-using _3S.ElreVia.Git.Infos;
-using _3S.ElreVia.GitIntegrationWin.Properties;
+using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Git.Commands;
+using PELTELOR.ElreVia.Git.Infos;
+using PELTELOR.ElreVia.GitIntegrationWin.Properties;
 using System;
 
-namespace _3S.ElreVia.Git.Views.Remotes
+namespace PELTELOR.ElreVia.Git.Views.Remotes
 {
     public class GitRemoteTreeTableNode : AbstractGitTreeTableNode
     {

@@ -1,8 +1,8 @@
-using _3S.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Controls.Controls;
 using System.ComponentModel;
 using System.Windows.Forms;
 
-namespace _3S.ElreVia.Git.Views.Remotes
+namespace PELTELOR.ElreVia.Git.Views.Remotes
 {
     public class GitRemoteTreeTableView : TreeTableView
     {

@@ -1,14 +1,14 @@
 using System;
 using System.ComponentModel;
-using _3S.ElreVia.Git.Commands;
-using _3S.ElreVia.Engine;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia.Git.Commands;
+using PELTELOR.ElreVia.Engine;
+using PELTELOR.ElreVia.Utilities;
 using System.Windows.Forms;
-using _3S.ElreVia.Git.Commands.Remotes;
-using _3S.ElreVia.Git.Infos;
-using _3S.ElreVia.GitIntegrationWin.Properties;
+using PELTELOR.ElreVia.Git.Commands.Remotes;
+using PELTELOR.ElreVia.Git.Infos;
+using PELTELOR.ElreVia.GitIntegrationWin.Properties;
 
-namespace _3S.ElreVia.Git.Views.Remotes
+namespace PELTELOR.ElreVia.Git.Views.Remotes
 {
     /// <summary>
     /// Binds a remote command to UI components and passes the currently selected remote to it when

@@ -1,8 +1,8 @@
-using _3S.ElreVia.Git.GitIntegration;
-using _3S.ElreVia.Git.Infos;
+using PELTELOR.ElreVia.Git.GitIntegration;
+using PELTELOR.ElreVia.Git.Infos;
 using System;
 
-namespace _3S.ElreVia.Git.Views.Remotes
+namespace PELTELOR.ElreVia.Git.Views.Remotes
 {
     public class RemoteModel
     {

@@ -1,9 +1,9 @@
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Engine;
-using _3S.ElreVia.Git.GitIntegration;
-using _3S.ElreVia.Git.Infos;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Engine;
+using PELTELOR.ElreVia.Git.GitIntegration;
+using PELTELOR.ElreVia.Git.Infos;
 
-namespace _3S.ElreVia.Git.Views.Remotes
+namespace PELTELOR.ElreVia.Git.Views.Remotes
 {
     /// <summary>
     /// Reads the remotes of the primary project into the model and tells the view when they change.

@@ -1,11 +1,11 @@
-using _3S.ElreVia.Controls.Controls;
-using _3S.ElreVia.Engine;
-using _3S.ElreVia.Git.GitIntegration;
-using _3S.ElreVia.Git.Infos;
-using _3S.ElreVia.Git.Services;
+using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Engine;
+using PELTELOR.ElreVia.Git.GitIntegration;
+using PELTELOR.ElreVia.Git.Infos;
+using PELTELOR.ElreVia.Git.Services;
 using System;
 
-namespace _3S.ElreVia.Git.Views.Status.TreeTableModels
+namespace PELTELOR.ElreVia.Git.Views.Status.TreeTableModels
 {
     /// <summary>
     /// Base row for a change list. A row's selection goes through a two-step handshake: a request

@@ -1,12 +1,12 @@
-using _3S.ElreVia.Engine;
-using _3S.ElreVia.Git.Commands;
-using _3S.ElreVia.Git.GitIntegration;
-using _3S.ElreVia.Git.Infos;
-using _3S.ElreVia.Git.Services;
-using _3S.ElreVia.Git.Services.Messages;
+using PELTELOR.ElreVia.Engine;
+using PELTELOR.ElreVia.Git.Commands;
+using PELTELOR.ElreVia.Git.GitIntegration;
+using PELTELOR.ElreVia.Git.Infos;
+using PELTELOR.ElreVia.Git.Services;
+using PELTELOR.ElreVia.Git.Services.Messages;
 using System;
 
-namespace _3S.ElreVia.Git.Views.Status.TreeTableModels
+namespace PELTELOR.ElreVia.Git.Views.Status.TreeTableModels
 {
     /// <summary>
     /// Row in the unstaged-changes list; the behaviour comes entirely from the base class.
