@@ -85,7 +85,8 @@ namespace ELREVIA.Git.GitJsonArchive
             try
             {
                 using var sr = new StreamReader(_stream, Encoding.UTF8, false, 81920, !_closeStream);
-                using var reader = new JsonTextReader(sr);
+                // Strings stay strings: a date-like text is not turned into a date.
+                using var reader = new JsonTextReader(sr) { DateParseHandling = DateParseHandling.None };
                 var jsonNative = JObject.Load(reader);
 
                 CheckChecksum(jsonNative);
@@ -112,7 +113,8 @@ namespace ELREVIA.Git.GitJsonArchive
             try
             {
                 using var sr = new StreamReader(_stream, Encoding.UTF8, false, 81920, !_closeStream);
-                using var reader = new JsonTextReader(sr);
+                // Strings stay strings: a date-like text is not turned into a date.
+                using var reader = new JsonTextReader(sr) { DateParseHandling = DateParseHandling.None };
                 _stream.Position = 0;
 
                 var jsonEnvelop = JObject.Load(reader);
@@ -130,7 +132,8 @@ namespace ELREVIA.Git.GitJsonArchive
                 {
                     while (payloadReader.Read())
                     {
-                        if (payloadReader.Value != null)
+                        // Only the payload's own keys are identifiers, not names or values inside an object.
+                        if (payloadReader.TokenType == JsonToken.PropertyName && payloadReader.Depth == 1)
                         {
                             string identifier = _objectIdentifiers.FirstOrDefault((p) => p == payloadReader.Value.ToString());
                             if (identifier != null)

@@ -7,5 +7,6 @@ namespace ELREVIA.Git.GitJsonArchive
         public static readonly string CHCKSM_HASHPROVIDER_KEY = "HashProvider";
         public static readonly string CHCKSM_HASH_KEY = "Hash";
         public static readonly string FORMAT_VERSION_KEY = "FormatVersion";
+        public static readonly string TYPES_KEY = "Types";
     }
 }

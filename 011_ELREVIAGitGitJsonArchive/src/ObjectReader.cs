@@ -281,8 +281,8 @@ namespace ELREVIA.Git.GitJsonArchive
         private readonly bool _requireThreadSafeStorage;
         private IArchiveReporter _reporter;
 
-        private const string Key = "@Key";
-        private const string Type = "@Type";
-        private const string Value = "@Value";
+        internal const string Key = "@Key";
+        internal const string Type = "@Type";
+        internal const string Value = "@Value";
     }
 }
