@@ -64,7 +64,9 @@ namespace ELREVIA.Git.GitJsonArchive
 
                     // A type without a GUID can only be written as a string, so a missing
                     // converter is rejected here instead of failing later during serialization.
-                    if (Converter == null)
+                    // An abstract type (an interface) has no values; it only names the elements
+                    // of an array.
+                    if (Converter == null && !type.IsAbstract)
                         throw new ObjectNotSerializableException(type);
                 }
             }
