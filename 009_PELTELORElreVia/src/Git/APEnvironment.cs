@@ -85,11 +85,11 @@ namespace PELTELOR.ElreVia.Git
         /// Reader and writer providers are not shared, so each call is expected to hand out its own
         /// instance.
         /// </summary>
-        public static ELREVIA.Git.GitArchive.IMultipleObjectArchiveReader CreateJsonMultipleObjectArchiveReader()
+        public static global::ELREVIA.Git.GitArchive.IMultipleObjectArchiveReader CreateJsonMultipleObjectArchiveReader()
         {
             return s_bag.Value.JsonMultipleObjectArchiveReaderProvider.Create();
         }
-        public static ELREVIA.Git.GitArchive.IMultipleObjectArchiveWriter CreateJsonMultipleObjectArchiveWriter()
+        public static global::ELREVIA.Git.GitArchive.IMultipleObjectArchiveWriter CreateJsonMultipleObjectArchiveWriter()
         {
             return s_bag.Value.JsonMultipleObjectArchiveWriterProvider.Create();
         }

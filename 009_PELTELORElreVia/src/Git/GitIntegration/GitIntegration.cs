@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.Git.APEnvironment;
 using PELTELOR.ElreVia.Git.Events;
 using PELTELOR.ElreVia.Git.Interlock;
 using PELTELOR.ElreVia.Git.Services;

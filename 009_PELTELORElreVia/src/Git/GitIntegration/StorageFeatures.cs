@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics.CodeAnalysis;
 using System.IO;
 using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.Core.TypeValidator;
 using PELTELOR.ElreVia.Utilities;
 
 namespace PELTELOR.ElreVia.Git.GitIntegration

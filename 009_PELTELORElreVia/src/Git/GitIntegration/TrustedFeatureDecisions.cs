@@ -1,6 +1,5 @@
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Git.GitIntegration;
-using PELTELOR.ElreVia.Git.GitIntegration.Properties;
 
 namespace PELTELOR.ElreVia.Git.GitIntegration
 {

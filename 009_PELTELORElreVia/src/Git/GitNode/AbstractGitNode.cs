@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.Core.Versioning;
 using PELTELOR.ElreVia.Git.GitIntegration;
 using PELTELOR.ElreVia.Git.Services;
 using PELTELOR.ElreVia.GitIntegration.GitNode;

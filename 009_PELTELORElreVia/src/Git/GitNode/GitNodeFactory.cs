@@ -9,10 +9,7 @@ namespace PELTELOR.ElreVia.Git.GitNode {
 
     using PELTELOR.ElreVia.Core.Components;
     using PELTELOR.ElreVia.Core.Objects;
-    using PELTELOR.ElreVia.Git.Exceptions;
-    using PELTELOR.ElreVia.Git.Exceptions.CDSFile;
     using PELTELOR.ElreVia.Git.GitIntegration;
-    using PELTELOR.ElreVia.Git.GitNode.Events;
     using PELTELOR.ElreVia.Git.Services;
     using PELTELOR.ElreVia.Git.WorkingTree;
     using PELTELOR.ElreVia.Git.WorkingTree.GitRepository;

@@ -35,7 +35,7 @@ namespace PELTELOR.ElreVia.Git.Services
         /// <summary>
         /// The current Git attributes version
         /// </summary>
-        public static readonly Version CURRENT_GIT_ATTRIBUTES_VERSION = new Version(
+        public static readonly System.Version CURRENT_GIT_ATTRIBUTES_VERSION = new System.Version(
             GIT_ATTRIBUTES_MAJOR_VERSION,
             GIT_ATTRIBUTES_MINOR_VERSION,
             GIT_ATTRIBUTES_BUILD_NUMBER,
