@@ -37,7 +37,7 @@ namespace PELTELOR.ElreVia.GitIntegration.SelectionVerificationHooks
 
 		public static IGitVirtualProject CreateGitVirtualProject(WorkingTree workingTree, GitSelectionVerificationOperation verificationOperation)
 		{
-			return CreateGitVirtualProject(workingTree.GitStatus(includeIgnoredEntries: false), workingTree.GitRepository.Repository, workingTree.ProjectHandle, verificationOperation);
+			return CreateGitVirtualProject(workingTree.GitStatus(), workingTree.GitRepository.Repository, workingTree.ProjectHandle, verificationOperation);
 		}
 
 		private static bool IsSelectable(GitObjectStatus gitObjectStatus)
