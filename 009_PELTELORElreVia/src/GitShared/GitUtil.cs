@@ -64,15 +64,15 @@ namespace PELTELOR.ElreVia.GitShared
     /// </summary>
     /// <param name="gitObjectStatus"></param>
     /// <returns></returns>
-    public static bool HasIndexState(GitObjectStatus gitObjectStatus)
+    public static bool HasIndexState(this GitObjectStatus gitObjectStatus)
     {
-      // Only the five index states count; WorkTree states, Unreadable, Ignored and Unaltered all
+      // Only the five index states count; working-tree states, Unreadable, Ignored and Unaltered all
       // return false.
-      if (gitObjectStatus == GitObjectStatus.Added ||
-          gitObjectStatus == GitObjectStatus.Removed ||
-          gitObjectStatus == GitObjectStatus.Modified ||
-          gitObjectStatus == GitObjectStatus.Renamed ||
-          gitObjectStatus == GitObjectStatus.TypeChange)
+      if (gitObjectStatus == GitObjectStatus.NewInIndex ||
+          gitObjectStatus == GitObjectStatus.DeletedFromIndex ||
+          gitObjectStatus == GitObjectStatus.ModifiedInIndex ||
+          gitObjectStatus == GitObjectStatus.RenamedInIndex ||
+          gitObjectStatus == GitObjectStatus.TypeChangeInIndex)
       {
         return true;
       }
@@ -84,15 +84,15 @@ namespace PELTELOR.ElreVia.GitShared
     /// </summary>
     /// <param name="gitObjectStatus"></param>
     /// <returns></returns>
-    public static bool HasWorkingTreeState(GitObjectStatus gitObjectStatus)
+    public static bool HasWorkingTreeState(this GitObjectStatus gitObjectStatus)
     {
       // Unreadable and Ignored are grouped with the working tree states, so they are never
       // reported as index changes.
-      if (gitObjectStatus == GitObjectStatus.WorkTreeNewChange ||
-          gitObjectStatus == GitObjectStatus.WorkTreeRemoved ||
-          gitObjectStatus == GitObjectStatus.WorkTreeModified ||
-          gitObjectStatus == GitObjectStatus.WorkTreeRenamed ||
-          gitObjectStatus == GitObjectStatus.WorkTreeTypeChange ||
+      if (gitObjectStatus == GitObjectStatus.NewInWorkdir ||
+          gitObjectStatus == GitObjectStatus.DeletedFromWorkdir ||
+          gitObjectStatus == GitObjectStatus.ModifiedInWorkdir ||
+          gitObjectStatus == GitObjectStatus.RenamedInWorkdir ||
+          gitObjectStatus == GitObjectStatus.TypeChangeInWorkdir ||
           gitObjectStatus == GitObjectStatus.Unreadable ||
           gitObjectStatus == GitObjectStatus.Ignored)
       {

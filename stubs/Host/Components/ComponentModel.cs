@@ -188,13 +188,21 @@ namespace PELTELOR.ElreVia.Core.ComponentModel
         {
             Type propertyType = property.PropertyType;
             Type service = propertyType.IsGenericType ? propertyType.GetGenericArguments()[0] : null;
-            if (property.GetCustomAttribute<InjectSingleInstanceAttribute>() is InjectSingleInstanceAttribute single)
+            try
             {
-                return CreateProvider(propertyType, service, FindSingleImplementation(service, single.Optional));
+                if (property.GetCustomAttribute<InjectSingleInstanceAttribute>() is InjectSingleInstanceAttribute single)
+                {
+                    return CreateProvider(propertyType, service, FindSingleImplementation(service, single.Optional));
+                }
+                if (property.GetCustomAttribute<InjectSpecificInstanceAttribute>() is InjectSpecificInstanceAttribute specific)
+                {
+                    return CreateProvider(propertyType, service, FindSpecificImplementation(specific.TypeGuid, service, specific.Optional));
+                }
             }
-            if (property.GetCustomAttribute<InjectSpecificInstanceAttribute>() is InjectSpecificInstanceAttribute specific)
+            catch (InvalidOperationException ex)
             {
-                return CreateProvider(propertyType, service, FindSpecificImplementation(specific.TypeGuid, service, specific.Optional));
+                // A required service that cannot be resolved fails when it is used, not when the bag is filled.
+                return Activator.CreateInstance(typeof(MissingProvider<>).MakeGenericType(service), ex.Message);
             }
             if (property.GetCustomAttribute<InjectMultipleInstancesAttribute>() != null)
             {
@@ -254,6 +262,20 @@ namespace PELTELOR.ElreVia.Core.ComponentModel
             public T Value => default(T);
 
             public T Create() => default(T);
+        }
+
+        private class MissingProvider<T> : ISharedSingleInstanceProvider<T>, ISingleInstanceProvider<T>
+        {
+            private readonly string m_message;
+
+            public MissingProvider(string message)
+            {
+                m_message = message;
+            }
+
+            public T Value => throw new InvalidOperationException(m_message);
+
+            public T Create() => throw new InvalidOperationException(m_message);
         }
 
         private class SingleInstanceProvider<T> : ISingleInstanceProvider<T>

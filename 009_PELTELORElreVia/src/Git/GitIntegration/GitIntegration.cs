@@ -38,13 +38,6 @@ namespace PELTELOR.ElreVia.Git.GitIntegration
 			get { return PELTELOR.ElreVia.Git.Interlock.InterlockState.Instance; }
 		}
 
-		public GitIntegration()
-		{
-			// Set once per instance, before any repository is touched. Deep project folders can
-			// exceed the classic Windows path limit, so libgit2 must accept long paths.
-			GlobalSettings.SetWindowsLongpaths(true);
-		}
-
 		public void OnAllSystemInstancesAvailable()
 		{
 			// Subscription waits until all system instances exist, because the publisher's
@@ -87,7 +80,7 @@ namespace PELTELOR.ElreVia.Git.GitIntegration
 			{
 				// The interlock may refuse the action. In that case nothing is cloned and the
 				// caller gets null, so callers must treat null as "not performed", not as failure.
-				if (InterlockDecisionsService.CheckWithUpdate(InterlockAction.GitClone, true))
+				if (APEnvironment.InterlockDecisionsService.CheckWithUpdate(InterlockAction.Clone, true))
 				{
 					if (progress != null)
 						progress.NextTask(String.Format(Strings.Task_Git_Clone, sSourceUrl));
@@ -107,7 +100,7 @@ namespace PELTELOR.ElreVia.Git.GitIntegration
 		{
 			try
 			{
-				if (InterlockDecisionsService.CheckWithUpdate(InterlockAction.GitInit, true))
+				if (APEnvironment.InterlockDecisionsService.CheckWithUpdate(InterlockAction.Init, true))
 				{
 					if (progress != null)
 						progress.NextTask(Strings.Task_Git_Init);
@@ -144,7 +137,7 @@ namespace PELTELOR.ElreVia.Git.GitIntegration
 			{
 				// Unlike most members here, a failure in deinit is wrapped but not rethrown. The
 				// caller sees no exception.
-				if (InterlockDecisionsService.CheckWithUpdate(InterlockAction.GitDeinit, true))
+				if (APEnvironment.InterlockDecisionsService.CheckWithUpdate(InterlockAction.Deinit, true))
 				{
 					// Listeners are told before the repository is removed, so they can still query
 					// it while handling the event.
@@ -226,7 +219,7 @@ namespace PELTELOR.ElreVia.Git.GitIntegration
 		{
 			try
 			{
-				if (InterlockDecisionsService.CheckWithUpdate(InterlockAction.GitAdd, true))
+				if (APEnvironment.InterlockDecisionsService.CheckWithUpdate(InterlockAction.Add, true))
 				{
 					if (progress != null)
 						progress.NextTask(Strings.Task_Git_AddAll);
@@ -247,7 +240,7 @@ namespace PELTELOR.ElreVia.Git.GitIntegration
 		{
 			try
 			{
-				if (InterlockDecisionsService.CheckWithUpdate(InterlockAction.GitAdd, true))
+				if (APEnvironment.InterlockDecisionsService.CheckWithUpdate(InterlockAction.Add, true))
 				{
 					if (progress != null)
 						progress.NextTask(Strings.Task_Git_Add);
@@ -265,7 +258,7 @@ namespace PELTELOR.ElreVia.Git.GitIntegration
 		{
 			try
 			{
-				if (InterlockDecisionsService.CheckWithUpdate(InterlockAction.GitCommit, true))
+				if (APEnvironment.InterlockDecisionsService.CheckWithUpdate(InterlockAction.Commit, true))
 				{
 					if (progress != null)
 						progress.NextTask(Strings.Task_Git_Commit);
@@ -288,7 +281,7 @@ namespace PELTELOR.ElreVia.Git.GitIntegration
 		{
 			try
 			{
-				if (InterlockDecisionsService.CheckWithUpdate(InterlockAction.GitCommit, true))
+				if (APEnvironment.InterlockDecisionsService.CheckWithUpdate(InterlockAction.Commit, true))
 				{
 					if (progress != null)
 						progress.NextTask(Strings.Task_Git_Commit_Complete);
@@ -313,7 +306,7 @@ namespace PELTELOR.ElreVia.Git.GitIntegration
 		{
 			try
 			{
-				if (InterlockDecisionsService.CheckWithUpdate(InterlockAction.GitResetHard, true))
+				if (APEnvironment.InterlockDecisionsService.CheckWithUpdate(InterlockAction.ResetHard, true))
 				{
 					if (progress != null)
 						progress.NextTask(Strings.Task_Git_ResetHardAll);
@@ -331,7 +324,7 @@ namespace PELTELOR.ElreVia.Git.GitIntegration
 		{
 			try
 			{
-				if (InterlockDecisionsService.CheckWithUpdate(InterlockAction.GitResetMixed, true))
+				if (APEnvironment.InterlockDecisionsService.CheckWithUpdate(InterlockAction.ResetMixed, true))
 				{
 					if (progress != null)
 						progress.NextTask(Strings.Task_Git_ResetMixedAll);
@@ -410,7 +403,7 @@ namespace PELTELOR.ElreVia.Git.GitIntegration
 		{
 			try
 			{
-				if (InterlockDecisionsService.CheckWithUpdate(InterlockAction.GitBranchCopy, true))
+				if (APEnvironment.InterlockDecisionsService.CheckWithUpdate(InterlockAction.BranchCopy, true))
 				{
 					var branch = m_workingTreeService.GitBranchCopy(nProjectHandle, sOldBranchName, sNewBranchName, bForce);
 					Publisher.GitRefChanged(nProjectHandle);
@@ -429,7 +422,7 @@ namespace PELTELOR.ElreVia.Git.GitIntegration
 		{
 			try
 			{
-				if (InterlockDecisionsService.CheckWithUpdate(InterlockAction.GitBranchDelete, true))
+				if (APEnvironment.InterlockDecisionsService.CheckWithUpdate(InterlockAction.BranchDelete, true))
 				{
 					m_workingTreeService.GitBranchDelete(nProjectHandle, sBranchName, bForce);
 					Publisher.GitRefChanged(nProjectHandle);
@@ -446,7 +439,7 @@ namespace PELTELOR.ElreVia.Git.GitIntegration
 		{
 			try
 			{
-				if (InterlockDecisionsService.CheckWithUpdate(InterlockAction.GitBranchTrack, true))
+				if (APEnvironment.InterlockDecisionsService.CheckWithUpdate(InterlockAction.BranchTrack, true))
 				{
 					m_workingTreeService.GitBranchTrack(nProjectHandle, sLocalBranchName, sTrackedBranchName);
 					Publisher.GitRefChanged(nProjectHandle);
@@ -463,7 +456,7 @@ namespace PELTELOR.ElreVia.Git.GitIntegration
 		{
 			try
 			{
-				if (InterlockDecisionsService.CheckWithUpdate(InterlockAction.GitBranchSetUpstreamTo, true))
+				if (APEnvironment.InterlockDecisionsService.CheckWithUpdate(InterlockAction.BranchSetUpstreamTo, true))
 				{
 					m_workingTreeService.GitBranchSetUpstreamTo(nProjectHandle, sRemoteName, sLocalBranchName);
 					Publisher.GitRefChanged(nProjectHandle);
@@ -480,7 +473,7 @@ namespace PELTELOR.ElreVia.Git.GitIntegration
 		{
 			try
 			{
-				if (InterlockDecisionsService.CheckWithUpdate(InterlockAction.GitBranchUnsetUpstream, true))
+				if (APEnvironment.InterlockDecisionsService.CheckWithUpdate(InterlockAction.BranchUnsetUpstream, true))
 				{
 					m_workingTreeService.GitBranchUnsetUpstream(nProjectHandle, sLocalBranchName);
 					Publisher.GitRefChanged(nProjectHandle);
@@ -497,7 +490,7 @@ namespace PELTELOR.ElreVia.Git.GitIntegration
 		{
 			try
 			{
-				if (InterlockDecisionsService.CheckWithUpdate(InterlockAction.GitCheckoutBranch, true))
+				if (APEnvironment.InterlockDecisionsService.CheckWithUpdate(InterlockAction.Checkout, true))
 				{
 					if (progress != null)
 						progress.NextTask(String.Format(Strings.Task_Git_CheckoutBranch, sBranchName));
@@ -530,7 +523,7 @@ namespace PELTELOR.ElreVia.Git.GitIntegration
 		{
 			try
 			{
-				if (InterlockDecisionsService.CheckWithUpdate(InterlockAction.GitMergeBranch, true))
+				if (APEnvironment.InterlockDecisionsService.CheckWithUpdate(InterlockAction.Merge, true))
 				{
 					if (progress != null)
 						progress.NextTask(String.Format(Strings.Task_Git_MergeBranch, sBranchName));
@@ -545,7 +538,7 @@ namespace PELTELOR.ElreVia.Git.GitIntegration
 					// The storage-updated event fires only when the merge could have changed
 					// files, so an up-to-date merge triggers no reload. With all arguments null,
 					// the update is not limited to specific objects.
-					if (mergeResult.GitMergeStatus != GitMergeStatus.AlreadyUpToDate)
+					if (mergeResult.GitMergeStatus != GitMergeStatus.UpToDate)
 					{
 						this.Publisher.StorageUpdated(nProjectHandle, null, null, null);
 					}
@@ -581,7 +574,7 @@ namespace PELTELOR.ElreVia.Git.GitIntegration
 				// Stays null when the interlock refuses, so the caller gets null instead of a
 				// remote.
 				IGitRemote gitRemote = null;
-				if (InterlockDecisionsService.CheckWithUpdate(InterlockAction.GitRemoteAdd, true))
+				if (APEnvironment.InterlockDecisionsService.CheckWithUpdate(InterlockAction.RemoteAdd, true))
 				{
 					gitRemote = m_workingTreeService.GitRemoteAdd(nProjectHandle, sName, sUrl);
 					Publisher.GitRefChanged(nProjectHandle);
@@ -599,7 +592,7 @@ namespace PELTELOR.ElreVia.Git.GitIntegration
 		{
 			try
 			{
-				if (InterlockDecisionsService.CheckWithUpdate(InterlockAction.GitRemoteRemove, true))
+				if (APEnvironment.InterlockDecisionsService.CheckWithUpdate(InterlockAction.RemoteRemove, true))
 				{
 					m_workingTreeService.GitRemoteRemove(nProjectHandle, sName);
 					Publisher.GitRefChanged(nProjectHandle);
@@ -617,7 +610,7 @@ namespace PELTELOR.ElreVia.Git.GitIntegration
 			try
 			{
 				IGitRemote gitRemote = null;
-				if (InterlockDecisionsService.CheckWithUpdate(InterlockAction.GitRemoteRename, true))
+				if (APEnvironment.InterlockDecisionsService.CheckWithUpdate(InterlockAction.RemoteRename, true))
 				{
 					gitRemote = m_workingTreeService.GitRemoteRename(nProjectHandle, sOldName, sNewName);
 					Publisher.GitRefChanged(nProjectHandle);
@@ -635,7 +628,7 @@ namespace PELTELOR.ElreVia.Git.GitIntegration
 		{
 			try
 			{
-				if (InterlockDecisionsService.CheckWithUpdate(InterlockAction.GitRemoteSetUrl, true))
+				if (APEnvironment.InterlockDecisionsService.CheckWithUpdate(InterlockAction.RemoteSetUrl, true))
 				{
 					m_workingTreeService.GitRemoteSetUrl(nProjectHandle, sName, sUrl);
 					Publisher.GitRefChanged(nProjectHandle);
@@ -652,7 +645,7 @@ namespace PELTELOR.ElreVia.Git.GitIntegration
 		{
 			try
 			{
-				if (InterlockDecisionsService.CheckWithUpdate(InterlockAction.GitPush, true))
+				if (APEnvironment.InterlockDecisionsService.CheckWithUpdate(InterlockAction.Push, true))
 				{
 					if (progress != null)
 						progress.NextTask(String.Format(Strings.Task_Git_Push, sLocalBranchName));
@@ -697,7 +690,7 @@ namespace PELTELOR.ElreVia.Git.GitIntegration
 				// Stays null when the interlock refuses. Callers must check for null before
 				// reading GitMergeStatus.
 				IGitMergeResult mergeResult = null;
-				if (InterlockDecisionsService.CheckWithUpdate(InterlockAction.GitPull, true))
+				if (APEnvironment.InterlockDecisionsService.CheckWithUpdate(InterlockAction.Pull, true))
 				{
 					if (progress != null)
 						progress.NextTask(Strings.Task_Git_Pull);
@@ -709,7 +702,7 @@ namespace PELTELOR.ElreVia.Git.GitIntegration
 
 					// Same rule as merge: only a pull that changed something triggers a storage
 					// update.
-					if (mergeResult.GitMergeStatus != GitMergeStatus.AlreadyUpToDate)
+					if (mergeResult.GitMergeStatus != GitMergeStatus.UpToDate)
 					{
 						this.Publisher.StorageUpdated(nProjectHandle, null, null, null);
 					}
@@ -728,7 +721,7 @@ namespace PELTELOR.ElreVia.Git.GitIntegration
 		{
 			try
 			{
-				if (InterlockDecisionsService.CheckWithUpdate(InterlockAction.GitRollback, true))
+				if (APEnvironment.InterlockDecisionsService.CheckWithUpdate(InterlockAction.RollbackWorkingTree, true))
 				{
 					if (progress != null)
 						progress.NextTask("Rolling back working tree changes...");
@@ -915,7 +908,7 @@ namespace PELTELOR.ElreVia.Git.GitIntegration
 			{
 				// After resynchronising, listeners get both tip and head events without
 				// before/after values, since neither was captured.
-				if (InterlockDecisionsService.CheckWithUpdate(InterlockAction.GitResync, true))
+				if (APEnvironment.InterlockDecisionsService.CheckWithUpdate(InterlockAction.Resynchronize, true))
 				{
 					m_workingTreeService.Resynchronize(projectHandle);
 					Publisher.GitBranchTipChanged(projectHandle);
@@ -946,7 +939,7 @@ namespace PELTELOR.ElreVia.Git.GitIntegration
 			{
 				// No event is published after the move, so listeners are not told of the new
 				// location.
-				if (InterlockDecisionsService.CheckWithUpdate(InterlockAction.GitMoveRepository, true))
+				if (APEnvironment.InterlockDecisionsService.CheckWithUpdate(InterlockAction.MoveRepository, true))
 				{
 					m_workingTreeService.GitMoveRepository(projectHandle, destination);
 				}
@@ -985,11 +978,11 @@ namespace PELTELOR.ElreVia.Git.GitIntegration
 				// Only a rebind decision carries a path. That path must be non-blank, a valid
 				// storage path, and an existing valid repository, checked in that order. Any
 				// failure throws with the matching error code.
-				if (userDecision.RecoveryStrategy == GitRecoveryStrategy.BindToAlternativeRepo)
+				if (userDecision.RecoveryStrategy == GitRecoveryStrategy.SelectNewRepositoryPath)
 				{
 					if (string.IsNullOrWhiteSpace(userDecision.NewRepositoryPath))
 						GitException.ThrowException("UserDecision delivered empty new RepositoryPath", null, GitErrorCode.InvalidRepositoryPath);
-					if (FileSystemService.IsValidGitProjectStoragePath(userDecision.NewRepositoryPath) != ProjectStorageValidity.Ok)
+					if (FileSystemService.IsValidGitProjectStoragePath(userDecision.NewRepositoryPath) != FileSystemService.ValidationResult.OK)
 						GitException.ThrowException("Path: " + userDecision.NewRepositoryPath + " is no valid path", null, GitErrorCode.InvalidRepositoryPath);
 					if (!LibGit2Sharp.Repository.IsValid(userDecision.NewRepositoryPath))
 						GitException.ThrowException("Path: " + userDecision.NewRepositoryPath + " points to an invalid Repository", null, GitErrorCode.PathNotAValidRepository);
@@ -1081,7 +1074,7 @@ namespace PELTELOR.ElreVia.Git.GitIntegration
 		{
 			try
 			{
-				return m_workingTreeService.GetConflictedGitNode(nProjectHandle, fullFilePath, ConflictedObjectKind.Ours);
+				return m_workingTreeService.GetConflictedGitNode(nProjectHandle, fullFilePath, GitNode.ConflictedObjectKind.Ours);
 			}
 			catch (Exception ex)
 			{
@@ -1094,7 +1087,7 @@ namespace PELTELOR.ElreVia.Git.GitIntegration
 		{
 			try
 			{
-				return m_workingTreeService.GetConflictedGitNode(nProjectHandle, fullFilePath, ConflictedObjectKind.Theirs);
+				return m_workingTreeService.GetConflictedGitNode(nProjectHandle, fullFilePath, GitNode.ConflictedObjectKind.Theirs);
 			}
 			catch (Exception ex)
 			{
@@ -1128,7 +1121,7 @@ namespace PELTELOR.ElreVia.Git.GitIntegration
 		{
 			try
 			{
-				m_workingTreeService.ResolveConflict(nProjectHandle, conflictedGitNode, ConflictedObjectKind.Ours);
+				m_workingTreeService.ResolveConflict(nProjectHandle, conflictedGitNode, GitNode.ConflictedObjectKind.Ours);
 				this.Publisher.StorageUpdated(nProjectHandle, null, null, null);
 			}
 			catch (Exception ex)
@@ -1142,7 +1135,7 @@ namespace PELTELOR.ElreVia.Git.GitIntegration
 		{
 			try
 			{
-				m_workingTreeService.ResolveConflict(nProjectHandle, conflictedGitNode, ConflictedObjectKind.Theirs);
+				m_workingTreeService.ResolveConflict(nProjectHandle, conflictedGitNode, GitNode.ConflictedObjectKind.Theirs);
 				this.Publisher.StorageUpdated(nProjectHandle, null, null, null);
 			}
 			catch (Exception ex)

@@ -639,7 +639,7 @@ namespace PELTELOR.ElreVia.Git.GitNode {
             } else {
                 // When the item is not in the live project, it is looked for among deleted status
                 // entries. Without a working tree, the passed-in node is returned unchanged.
-                var deletedEntries = workingTree?.GitStatus().Where(entry => entry.GitNode.ObjectGuid == objectGuid && entry.GitObjectStatus == GitChangeKind.Deleted);
+                var deletedEntries = workingTree?.GitStatus().Where(entry => entry.GitNode.ObjectGuid == objectGuid && (entry.GitObjectStatus == GitObjectStatus.DeletedFromWorkdir || entry.GitObjectStatus == GitObjectStatus.DeletedFromIndex));
                 if (deletedEntries != null && deletedEntries.Any()) {
                     var node = deletedEntries?.Select(entry => entry.GitNode)?.First();
                     if (null != node) {

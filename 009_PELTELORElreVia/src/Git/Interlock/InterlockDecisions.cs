@@ -103,97 +103,103 @@ namespace PELTELOR.ElreVia.Git.Interlock
 
         /// <summary>
         /// The global matrix has four positional predicates per action, matched against the global
-        /// states in order. For example, Lock requires states 0, 1 and 3 to be True and ignores
-        /// state 2. Unlock differs only in requiring state 1 to be False.
+        /// states in the order of <see cref="InterlockGlobalStateKey"/> (long paths supported,
+        /// primary project open, logged in to an application, Git licence). For example, Init
+        /// requires states 0, 1 and 3 to be True and ignores state 2. Clone differs only in
+        /// requiring state 1 to be False. The rules were written for an older action vocabulary;
+        /// each is keyed by the Git action it stands for (Lock: Init, Unlock: Clone, FinishJob:
+        /// Pull, CancelPreparation: RollbackWorkingTree, CheckIn: Push, CheckOut: Checkout, Save:
+        /// Resynchronize, PrepareCheckIn: ResetMixed, AddFile: Add, CommitModifications: Commit,
+        /// ClearAuxiliaryFileForProject: Deinit, ShowStatus: Status, ShowLog: Branch, ShowChanges:
+        /// Fetch, ShowProjectSettings: ProjectSettings, CreateRepo: MoveRepository); the Git
+        /// actions without a rule of their own share the rule of their kind.
         /// </summary>
         internal static LDictionary<InterlockAction, Func<InterlockStateValue, bool>[]> CreateGlobalDecisionMatrix()
         {
             LDictionary<InterlockAction, Func<InterlockStateValue, bool>[]> globalDecisionMatrix = new LDictionary<InterlockAction, Func<InterlockStateValue, bool>[]>()
             {
-                [InterlockAction.Lock] = new Func<InterlockStateValue, bool>[] { isTrue, isTrue, isIrrelevant, isTrue },
-                [InterlockAction.Unlock] = new Func<InterlockStateValue, bool>[] { isTrue, isFalse, isIrrelevant, isTrue },
-                [InterlockAction.FinishJob] = new Func<InterlockStateValue, bool>[] { isTrue, isTrue, isFalse, isTrue },
+                [InterlockAction.Init] = new Func<InterlockStateValue, bool>[] { isTrue, isTrue, isIrrelevant, isTrue },
+                [InterlockAction.Clone] = new Func<InterlockStateValue, bool>[] { isTrue, isFalse, isIrrelevant, isTrue },
+                [InterlockAction.Pull] = new Func<InterlockStateValue, bool>[] { isTrue, isTrue, isFalse, isTrue },
             };
 
-            // The following entries share the same array instance as Lock, FinishJob or
-            // PrepareCheckIn rather than copies. Changing an element of one shared array changes
-            // every action that aliases it.
-            globalDecisionMatrix[InterlockAction.CancelPreparation] = globalDecisionMatrix[InterlockAction.FinishJob];
-            globalDecisionMatrix[InterlockAction.CheckIn] = globalDecisionMatrix[InterlockAction.Lock];
-            globalDecisionMatrix[InterlockAction.CheckOut] = globalDecisionMatrix[InterlockAction.Lock];
-            globalDecisionMatrix[InterlockAction.Clone] = globalDecisionMatrix[InterlockAction.Lock];
-            globalDecisionMatrix[InterlockAction.Save] = globalDecisionMatrix[InterlockAction.Lock];
-            globalDecisionMatrix[InterlockAction.PrepareCheckIn] = globalDecisionMatrix[InterlockAction.FinishJob];
-            globalDecisionMatrix[InterlockAction.InitRepo] = globalDecisionMatrix[InterlockAction.Lock];
-            globalDecisionMatrix[InterlockAction.CommitModifications] = globalDecisionMatrix[InterlockAction.FinishJob];
-            globalDecisionMatrix[InterlockAction.ClearAuxiliaryFileForProject] = globalDecisionMatrix[InterlockAction.Lock];
-            globalDecisionMatrix[InterlockAction.ShowOptions] = globalDecisionMatrix[InterlockAction.Lock];
-            globalDecisionMatrix[InterlockAction.CreateAuxiliaryFileForProject] = globalDecisionMatrix[InterlockAction.Lock];
-            globalDecisionMatrix[InterlockAction.ShowProjectState] = globalDecisionMatrix[InterlockAction.Lock];
-            // This has to come after the PrepareCheckIn assignment above, because that key is not
+            // The following entries share the same array instance as Init, Pull or ResetMixed
+            // rather than copies. Changing an element of one shared array changes every action
+            // that aliases it.
+            globalDecisionMatrix[InterlockAction.RollbackWorkingTree] = globalDecisionMatrix[InterlockAction.Pull];
+            globalDecisionMatrix[InterlockAction.Push] = globalDecisionMatrix[InterlockAction.Init];
+            globalDecisionMatrix[InterlockAction.Checkout] = globalDecisionMatrix[InterlockAction.Init];
+            globalDecisionMatrix[InterlockAction.Resynchronize] = globalDecisionMatrix[InterlockAction.Init];
+            globalDecisionMatrix[InterlockAction.ResetMixed] = globalDecisionMatrix[InterlockAction.Pull];
+            globalDecisionMatrix[InterlockAction.Commit] = globalDecisionMatrix[InterlockAction.Pull];
+            globalDecisionMatrix[InterlockAction.Deinit] = globalDecisionMatrix[InterlockAction.Init];
+            // This has to come after the ResetMixed assignment above, because that key is not
             // present in the initializer. Moving it earlier throws KeyNotFoundException from the
             // dictionary indexer.
-            globalDecisionMatrix[InterlockAction.AddFile] = globalDecisionMatrix[InterlockAction.PrepareCheckIn];
-            globalDecisionMatrix[InterlockAction.ShowAuxiliaryFileForProject] = globalDecisionMatrix[InterlockAction.Lock];
-            globalDecisionMatrix[InterlockAction.ShowChanges] = globalDecisionMatrix[InterlockAction.Lock];
-            globalDecisionMatrix[InterlockAction.ShowLog] = globalDecisionMatrix[InterlockAction.Lock];
-            globalDecisionMatrix[InterlockAction.ShowStatus] = globalDecisionMatrix[InterlockAction.Lock];
-            globalDecisionMatrix[InterlockAction.ShowAbout] = globalDecisionMatrix[InterlockAction.Lock];
-            globalDecisionMatrix[InterlockAction.CommandTest] = globalDecisionMatrix[InterlockAction.Lock];
-            globalDecisionMatrix[InterlockAction.Debug] = globalDecisionMatrix[InterlockAction.Lock];
-            globalDecisionMatrix[InterlockAction.ShowSettings] = globalDecisionMatrix[InterlockAction.Lock];
-            globalDecisionMatrix[InterlockAction.ShowProjectSettings] = globalDecisionMatrix[InterlockAction.Lock];
-            globalDecisionMatrix[InterlockAction.CreateRepo] = globalDecisionMatrix[InterlockAction.Lock];
-            globalDecisionMatrix[InterlockAction.RequestOpenSource] = globalDecisionMatrix[InterlockAction.Lock];
-            globalDecisionMatrix[InterlockAction.Help] = globalDecisionMatrix[InterlockAction.Lock];
+            globalDecisionMatrix[InterlockAction.Add] = globalDecisionMatrix[InterlockAction.ResetMixed];
+            globalDecisionMatrix[InterlockAction.Fetch] = globalDecisionMatrix[InterlockAction.Init];
+            globalDecisionMatrix[InterlockAction.Branch] = globalDecisionMatrix[InterlockAction.Init];
+            globalDecisionMatrix[InterlockAction.Status] = globalDecisionMatrix[InterlockAction.Init];
+            globalDecisionMatrix[InterlockAction.ProjectSettings] = globalDecisionMatrix[InterlockAction.Init];
+            globalDecisionMatrix[InterlockAction.MoveRepository] = globalDecisionMatrix[InterlockAction.Init];
+            AddActionsOfTheSameKind(globalDecisionMatrix);
 
             return globalDecisionMatrix;
         }
 
         /// <summary>
         /// The project matrix has five positional predicates per action, matched against the
-        /// project states. Unlock ignores all five, so it passes any project state. Save and every
-        /// action aliased to it only require state 1 to be True.
+        /// project states in the order of <see cref="InterlockProjectStateKey"/> (under SVN, under
+        /// Git, conflicted, unknown objects, corrupted working tree). Clone ignores all five, so it
+        /// passes any project state. Resynchronize and every action aliased to it only require
+        /// state 1 (under Git) to be True; Init requires the project to be under neither.
         /// </summary>
         internal static LDictionary<InterlockAction, Func<InterlockStateValue, bool>[]> CreateProjectDecisionMatrix()
         {
             LDictionary<InterlockAction, Func<InterlockStateValue, bool>[]> projectDecisionMatrix = new LDictionary<InterlockAction, Func<InterlockStateValue, bool>[]>()
             {
-                [InterlockAction.Lock] = new Func<InterlockStateValue, bool>[] { isFalse, isFalse, isIrrelevant, isFalse, isIrrelevant },
-                [InterlockAction.CancelPreparation] = new Func<InterlockStateValue, bool>[] { isFalse, isTrue, isFalse, isFalse, isIrrelevant },
-                [InterlockAction.CheckIn] = new Func<InterlockStateValue, bool>[] { isFalse, isTrue, isFalse, isFalse, isFalse },
-                [InterlockAction.Unlock] = new Func<InterlockStateValue, bool>[] { isIrrelevant, isIrrelevant, isIrrelevant, isIrrelevant, isIrrelevant },
-                [InterlockAction.Save] = new Func<InterlockStateValue, bool>[] { isIrrelevant, isTrue, isIrrelevant, isIrrelevant, isIrrelevant },
-                [InterlockAction.PrepareCheckIn] = new Func<InterlockStateValue, bool>[] { isIrrelevant, isTrue, isFalse, isFalse, isFalse },
-                [InterlockAction.FinishJob] = new Func<InterlockStateValue, bool>[] { isIrrelevant, isTrue, isFalse, isFalse, isIrrelevant },
+                [InterlockAction.Init] = new Func<InterlockStateValue, bool>[] { isFalse, isFalse, isIrrelevant, isFalse, isIrrelevant },
+                [InterlockAction.RollbackWorkingTree] = new Func<InterlockStateValue, bool>[] { isFalse, isTrue, isFalse, isFalse, isIrrelevant },
+                [InterlockAction.Push] = new Func<InterlockStateValue, bool>[] { isFalse, isTrue, isFalse, isFalse, isFalse },
+                [InterlockAction.Clone] = new Func<InterlockStateValue, bool>[] { isIrrelevant, isIrrelevant, isIrrelevant, isIrrelevant, isIrrelevant },
+                [InterlockAction.Resynchronize] = new Func<InterlockStateValue, bool>[] { isIrrelevant, isTrue, isIrrelevant, isIrrelevant, isIrrelevant },
+                [InterlockAction.ResetMixed] = new Func<InterlockStateValue, bool>[] { isIrrelevant, isTrue, isFalse, isFalse, isFalse },
+                [InterlockAction.Pull] = new Func<InterlockStateValue, bool>[] { isIrrelevant, isTrue, isFalse, isFalse, isIrrelevant },
             };
 
             // These aliases reference only keys created in the initializer, so their order among
             // themselves does not matter. As in the global matrix, the arrays are shared
             // instances.
-            projectDecisionMatrix[InterlockAction.Clone] = projectDecisionMatrix[InterlockAction.Save];
-            projectDecisionMatrix[InterlockAction.CheckOut] = projectDecisionMatrix[InterlockAction.CheckIn];
-            projectDecisionMatrix[InterlockAction.InitRepo] = projectDecisionMatrix[InterlockAction.Save];
-            projectDecisionMatrix[InterlockAction.CommitModifications] = projectDecisionMatrix[InterlockAction.PrepareCheckIn];
-            projectDecisionMatrix[InterlockAction.ClearAuxiliaryFileForProject] = projectDecisionMatrix[InterlockAction.Save];
-            projectDecisionMatrix[InterlockAction.ShowOptions] = projectDecisionMatrix[InterlockAction.Save];
-            projectDecisionMatrix[InterlockAction.CreateAuxiliaryFileForProject] = projectDecisionMatrix[InterlockAction.Save];
-            projectDecisionMatrix[InterlockAction.ShowProjectState] = projectDecisionMatrix[InterlockAction.Save];
-            projectDecisionMatrix[InterlockAction.AddFile] = projectDecisionMatrix[InterlockAction.PrepareCheckIn];
-            projectDecisionMatrix[InterlockAction.ShowAuxiliaryFileForProject] = projectDecisionMatrix[InterlockAction.Save];
-            projectDecisionMatrix[InterlockAction.ShowChanges] = projectDecisionMatrix[InterlockAction.Save];
-            projectDecisionMatrix[InterlockAction.ShowLog] = projectDecisionMatrix[InterlockAction.Save];
-            projectDecisionMatrix[InterlockAction.ShowStatus] = projectDecisionMatrix[InterlockAction.Save];
-            projectDecisionMatrix[InterlockAction.ShowAbout] = projectDecisionMatrix[InterlockAction.Save];
-            projectDecisionMatrix[InterlockAction.CommandTest] = projectDecisionMatrix[InterlockAction.Save];
-            projectDecisionMatrix[InterlockAction.Debug] = projectDecisionMatrix[InterlockAction.Save];
-            projectDecisionMatrix[InterlockAction.ShowSettings] = projectDecisionMatrix[InterlockAction.Save];
-            projectDecisionMatrix[InterlockAction.ShowProjectSettings] = projectDecisionMatrix[InterlockAction.Save];
-            projectDecisionMatrix[InterlockAction.CreateRepo] = projectDecisionMatrix[InterlockAction.Save];
-            projectDecisionMatrix[InterlockAction.RequestOpenSource] = projectDecisionMatrix[InterlockAction.Save];
-            projectDecisionMatrix[InterlockAction.Help] = projectDecisionMatrix[InterlockAction.Save];
+            projectDecisionMatrix[InterlockAction.Checkout] = projectDecisionMatrix[InterlockAction.Push];
+            projectDecisionMatrix[InterlockAction.Commit] = projectDecisionMatrix[InterlockAction.ResetMixed];
+            projectDecisionMatrix[InterlockAction.Deinit] = projectDecisionMatrix[InterlockAction.Resynchronize];
+            projectDecisionMatrix[InterlockAction.Add] = projectDecisionMatrix[InterlockAction.ResetMixed];
+            projectDecisionMatrix[InterlockAction.Fetch] = projectDecisionMatrix[InterlockAction.Resynchronize];
+            projectDecisionMatrix[InterlockAction.Branch] = projectDecisionMatrix[InterlockAction.Resynchronize];
+            projectDecisionMatrix[InterlockAction.Status] = projectDecisionMatrix[InterlockAction.Resynchronize];
+            projectDecisionMatrix[InterlockAction.ProjectSettings] = projectDecisionMatrix[InterlockAction.Resynchronize];
+            projectDecisionMatrix[InterlockAction.MoveRepository] = projectDecisionMatrix[InterlockAction.Resynchronize];
+            AddActionsOfTheSameKind(projectDecisionMatrix);
 
             return projectDecisionMatrix;
+        }
+
+        /// <summary>
+        /// The branch and remote actions share the rule of Branch and Fetch, Merge that of Pull,
+        /// ResetHard that of RollbackWorkingTree.
+        /// </summary>
+        private static void AddActionsOfTheSameKind(LDictionary<InterlockAction, Func<InterlockStateValue, bool>[]> decisionMatrix)
+        {
+            foreach (var action in new[] { InterlockAction.BranchCopy, InterlockAction.BranchDelete, InterlockAction.BranchSetUpstreamTo, InterlockAction.BranchUnsetUpstream, InterlockAction.BranchTrack })
+            {
+                decisionMatrix[action] = decisionMatrix[InterlockAction.Branch];
+            }
+            foreach (var action in new[] { InterlockAction.Remote, InterlockAction.RemoteAdd, InterlockAction.RemoteRemove, InterlockAction.RemoteRename, InterlockAction.RemoteSetUrl })
+            {
+                decisionMatrix[action] = decisionMatrix[InterlockAction.Fetch];
+            }
+            decisionMatrix[InterlockAction.Merge] = decisionMatrix[InterlockAction.Pull];
+            decisionMatrix[InterlockAction.ResetHard] = decisionMatrix[InterlockAction.RollbackWorkingTree];
         }
 
         #endregion

@@ -16,7 +16,7 @@ namespace PELTELOR.ElreVia.Git.Interlock
         private InterlockState()
         {
             // Field initializers run before this body, so both dictionaries already exist here.
-            // Every global key starts as Available.
+            // Every global key starts as None.
             ResetAllStates();
         }
 
@@ -64,7 +64,7 @@ namespace PELTELOR.ElreVia.Git.Interlock
                     foreach (var stateKey in enumValues.Cast<InterlockProjectStateKey>())
                     {
                         // The indexer cannot miss because SetState(int, ...) fills every key with
-                        // Available before storing a dictionary.
+                        // None before storing a dictionary.
                         yield return stateDict[stateKey];
                     }
                 }
@@ -73,9 +73,9 @@ namespace PELTELOR.ElreVia.Git.Interlock
                     // no states stored for this project yet: all available
                     foreach (var stateKey in enumValues)
                     {
-                        // One Available per key, so the sequence has the same length and key order
+                        // One None per key, so the sequence has the same length and key order
                         // as a stored project.
-                        yield return InterlockStateValue.Available;
+                        yield return InterlockStateValue.None;
                     }
                 }
             }
@@ -87,7 +87,7 @@ namespace PELTELOR.ElreVia.Git.Interlock
             {
                 var primaryProject = APEnvironment.Engine.Projects.PrimaryProject;
 
-                // 1: LongPathsRequired
+                // 1: LongPathSupported
                 var longPaths = !APEnvironment.FeatureDecisions.LongPathUnsupported;
 
                 // 2: Project open
@@ -103,12 +103,12 @@ namespace PELTELOR.ElreVia.Git.Interlock
                 // 5 - 9: project-related states only if a project is present
                 // see UpdateCurrentProjectStates
 
-                SetState(InterlockGlobalStateKey.LongPathsRequired, longPaths);
-                // The bool overloads store only Active or Inactive, so after an update no global
-                // key reads Available until a reset.
-                SetState(InterlockGlobalStateKey.ProjectOpen, projectOpen);
-                SetState(InterlockGlobalStateKey.CommunicationRunning, communicationRunning);
-                SetState(InterlockGlobalStateKey.CodeMeterPresent, codeMeterPresent);
+                SetState(InterlockGlobalStateKey.LongPathSupported, longPaths);
+                // The bool overloads store only True or False, so after an update no global
+                // key reads None until a reset.
+                SetState(InterlockGlobalStateKey.HasPrimaryProject, projectOpen);
+                SetState(InterlockGlobalStateKey.HasLoggedInApplications, communicationRunning);
+                SetState(InterlockGlobalStateKey.HasGitLicense, codeMeterPresent);
 
                 // Only the primary project is refreshed here. States stored for other handles keep
                 // their last values.
@@ -123,12 +123,12 @@ namespace PELTELOR.ElreVia.Git.Interlock
         {
             lock (ms_lock)
             {
-                // 5: GitRepositoryDirtyState
+                // 5: UnderGitVersionControl
                 var gitRepositoryDirty = WorkingTreeService.Singleton.ContainsProject(projectHandle);
                 
-                // 6: SubversionRepositoryState
+                // 6: UnderSVNVersionControl
                 var svnServices = APEnvironment.SvnProjectServices;
-                // With no Subversion services registered, this reads as Inactive.
+                // With no Subversion services registered, this reads as False.
                 var subversionRepositoryPresent = svnServices?.IsSubversionActive(projectHandle) ?? false;
 
                 // 7: MergeConflictsState
@@ -143,11 +143,11 @@ namespace PELTELOR.ElreVia.Git.Interlock
                 // 9: CorruptedRepositoryState
                 var gitRepositoryCorrupted = gitRepositoryDirty && WorkingTreeService.Singleton.IsCorrupted(projectHandle);
 
-                SetState(projectHandle, InterlockProjectStateKey.GitRepositoryDirty, gitRepositoryDirty);
-                SetState(projectHandle, InterlockProjectStateKey.SubversionRepositoryPresent, subversionRepositoryPresent);
-                SetState(projectHandle, InterlockProjectStateKey.AreMergeConflicts, conflicted);
-                SetState(projectHandle, InterlockProjectStateKey.UnknownObjectsPresent, unknownObjecsPresent);
-                SetState(projectHandle, InterlockProjectStateKey.GitRepositoryCorrupted, gitRepositoryCorrupted);
+                SetState(projectHandle, InterlockProjectStateKey.UnderGitVersionControl, gitRepositoryDirty);
+                SetState(projectHandle, InterlockProjectStateKey.UnderSVNVersionControl, subversionRepositoryPresent);
+                SetState(projectHandle, InterlockProjectStateKey.Conflicted, conflicted);
+                SetState(projectHandle, InterlockProjectStateKey.ContainsUnknownObjects, unknownObjecsPresent);
+                SetState(projectHandle, InterlockProjectStateKey.HasCorruptedWorkingTree, gitRepositoryCorrupted);
             }
         }
 
@@ -158,13 +158,13 @@ namespace PELTELOR.ElreVia.Git.Interlock
                 m_globalStateDict.Clear();
                 foreach (var stateKey in Enum.GetValues(typeof(InterlockGlobalStateKey)).Cast<InterlockGlobalStateKey>())
                 {
-                    m_globalStateDict[stateKey] = InterlockStateValue.Available;
+                    m_globalStateDict[stateKey] = InterlockStateValue.None;
                 }
                 foreach (var handle in m_projectStateDict.Keys)
                 {
                     m_projectStateDict[handle].Clear();
                 }
-                // After this, every project handle reads as Available until SetState stores it
+                // After this, every project handle reads as None until SetState stores it
                 // again.
                 m_projectStateDict.Clear();
             }
@@ -180,20 +180,20 @@ namespace PELTELOR.ElreVia.Git.Interlock
 
         public void SetState(InterlockGlobalStateKey stateKey, bool state)
         {
-            SetState(stateKey, state ? InterlockStateValue.Active : InterlockStateValue.Inactive);
+            SetState(stateKey, state ? InterlockStateValue.True : InterlockStateValue.False);
         }
 
         public void ResetState(InterlockGlobalStateKey stateKey)
         {
-            SetState(stateKey, InterlockStateValue.Available);
+            SetState(stateKey, InterlockStateValue.None);
         }
 
         public InterlockStateValue GetState(InterlockGlobalStateKey stateKey)
         {
             lock (ms_lock)
             {
-                // A key with no stored value reads as Available.
-                return m_globalStateDict.TryGetValue(stateKey, out var value) ? value : InterlockStateValue.Available;
+                // A key with no stored value reads as None.
+                return m_globalStateDict.TryGetValue(stateKey, out var value) ? value : InterlockStateValue.None;
             }
         }
 
@@ -203,12 +203,12 @@ namespace PELTELOR.ElreVia.Git.Interlock
             {
                 if (!m_projectStateDict.TryGetValue(projectHandle, out var projectStateDict))
                 {
-                    // Every key is filled with Available first, so the other keys of a newly seen
-                    // project read as Available rather than failing.
+                    // Every key is filled with None first, so the other keys of a newly seen
+                    // project read as None rather than failing.
                     projectStateDict = new LDictionary<InterlockProjectStateKey, InterlockStateValue>();
                     foreach (var stKey in Enum.GetValues(typeof(InterlockProjectStateKey)).Cast<InterlockProjectStateKey>())
                     {
-                        projectStateDict[stKey] = InterlockStateValue.Available;
+                        projectStateDict[stKey] = InterlockStateValue.None;
                     }
                     m_projectStateDict[projectHandle] = projectStateDict;
                 }
@@ -218,23 +218,23 @@ namespace PELTELOR.ElreVia.Git.Interlock
 
         public void SetState(int projectHandle, InterlockProjectStateKey stateKey, bool state)
         {
-            SetState(projectHandle, stateKey, state ? InterlockStateValue.Active : InterlockStateValue.Inactive);
+            SetState(projectHandle, stateKey, state ? InterlockStateValue.True : InterlockStateValue.False);
         }
 
         public void ResetState(int projectHandle, InterlockProjectStateKey stateKey)
         {
-            SetState(projectHandle, stateKey, InterlockStateValue.Available);
+            SetState(projectHandle, stateKey, InterlockStateValue.None);
         }
 
         public InterlockStateValue GetState(int projectHandle, InterlockProjectStateKey stateKey)
         {
             lock (ms_lock)
             {
-                // An unknown handle or key reads as Available, the same as a freshly reset state.
+                // An unknown handle or key reads as None, the same as a freshly reset state.
                 return m_projectStateDict.TryGetValue(projectHandle, out var projectStateDict)
                        && projectStateDict.TryGetValue(stateKey, out var value)
                     ? value
-                    : InterlockStateValue.Available;
+                    : InterlockStateValue.None;
             }
         }
 

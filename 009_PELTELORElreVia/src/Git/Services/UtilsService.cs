@@ -147,7 +147,7 @@ namespace PELTELOR.ElreVia.Git.Services
 
         public static string ComputeFilePath(string basePath, string fullDottedObjectName, Guid objectGiud)
         {
-            return System.IO.Path.Combine(basePath, ComputeFilePath(fullDottedObjectName, objectGiud)).ToLowerInvariant();
+            return System.IO.Path.Combine(basePath, ComputeFilePath(fullDottedObjectName, objectGiud));
         }
 
         public static string ComputeFullFilePath(string basePath, string fullDottedObjectName, Guid objectGiud)
@@ -170,8 +170,9 @@ namespace PELTELOR.ElreVia.Git.Services
         public static string ComputeWorkingTreeDirectoryPath(string basePath, string projectId)
         {
             var workingTreeDirectoryName = ComputeWorkingTreeDirectoryName(projectId);
-            // Lower-casing the whole result also lower-cases basePath.
-            return System.IO.Path.Combine(basePath, workingTreeDirectoryName).ToLowerInvariant();
+            // Only the derived directory name is lower-cased; basePath keeps its case, as the file
+            // system may tell cases apart.
+            return System.IO.Path.Combine(basePath, workingTreeDirectoryName.ToLowerInvariant());
         }
 
         /// <summary>
@@ -181,13 +182,13 @@ namespace PELTELOR.ElreVia.Git.Services
         /// <param name="projectId">The project identifier the working tree directory name is derived from.</param>
         /// <param name="fullDottedObjectName">The dotted full name of the object.</param>
         /// <param name="objectGiud">The object guid.</param>
-        /// <returns>The lower-case path of the object file within the working tree.</returns>
+        /// <returns>The path of the object file within the working tree; lower case below basePath.</returns>
         public static string ComputeWorkingTreeDirectoryPath(string basePath, string projectId,
             string fullDottedObjectName, Guid objectGiud)
         {
             var workingTreeDirectoryName = ComputeWorkingTreeDirectoryName(projectId);
-            return System.IO.Path.Combine(basePath, workingTreeDirectoryName,
-                ComputeFilePath(fullDottedObjectName, objectGiud)).ToLowerInvariant();
+            return System.IO.Path.Combine(basePath, workingTreeDirectoryName.ToLowerInvariant(),
+                ComputeFilePath(fullDottedObjectName, objectGiud));
         }
 
         public static string ComputeFullWorkingTreeDirectoryPath(string basePath, string projectId,

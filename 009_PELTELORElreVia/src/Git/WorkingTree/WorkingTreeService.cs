@@ -250,7 +250,7 @@ namespace PELTELOR.ElreVia.Git.WorkingTree {
 			// Init requires an empty, valid location; the directory is then created before
 			// binding.
 			var sValidationResult = FileSystemService.IsValidEmptyGitProjectStoragePath(gitProjectStoragePath);
-			if (sValidationResult != FileSystemService.ValidationResult.Ok) {
+			if (sValidationResult != FileSystemService.ValidationResult.OK) {
 				throw new ArgumentException(string.Format(
 					"{0}: '{1}' is not a valid Git repository location: {2}", "gitProjectStoragePath", gitProjectStoragePath,
 					sValidationResult));
@@ -491,7 +491,7 @@ namespace PELTELOR.ElreVia.Git.WorkingTree {
 			if (string.IsNullOrWhiteSpace(destination)) {
 				throw new ArgumentException("'destination' cannot be null or whitespace", "destination");
 			}
-			if (FileSystemService.IsValidGitProjectStoragePath(destination) != FileSystemService.ValidationResult.Ok) {
+			if (FileSystemService.IsValidGitProjectStoragePath(destination) != FileSystemService.ValidationResult.OK) {
 				throw new ArgumentException($"Path '{destination}' is not a valid location for a Git repository", "destination");
 			}
 			// A repository without a head commit is rejected before any file is touched.

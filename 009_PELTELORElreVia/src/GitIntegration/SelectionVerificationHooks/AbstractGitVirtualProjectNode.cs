@@ -144,7 +144,7 @@ namespace PELTELOR.ElreVia.GitIntegration.SelectionVerificationHooks
 		}
 
 		/// <summary>
-		/// Unknown and any unmapped status become Deleted, which
+		/// Invalid and any unmapped status become Deleted, which
 		/// IsSelectableGitVirtualProjectNodeStatus rejects, so such entries can never be selected.
 		/// </summary>
 		public static GitVirtualProjectNodeStatus TranslateGitObjectStatusToGitVirtualProjectNodeStatus(GitObjectStatus gitObjectStatus)
@@ -154,25 +154,25 @@ namespace PELTELOR.ElreVia.GitIntegration.SelectionVerificationHooks
 				case GitObjectStatus.Conflicted:
 					return GitVirtualProjectNodeStatus.Conflicted;
 
-				case GitObjectStatus.Added:
+				case GitObjectStatus.NewInIndex:
+				case GitObjectStatus.NewInWorkdir:
 					return GitVirtualProjectNodeStatus.Added;
 
-				case GitObjectStatus.Removed:
+				case GitObjectStatus.DeletedFromIndex:
+				case GitObjectStatus.DeletedFromWorkdir:
 					return GitVirtualProjectNodeStatus.Removed;
 
-				case GitObjectStatus.Modified:
+				case GitObjectStatus.ModifiedInIndex:
+				case GitObjectStatus.ModifiedInWorkdir:
 					return GitVirtualProjectNodeStatus.Modified;
 
-				case GitObjectStatus.Unknown:
+				case GitObjectStatus.Invalid:
 					return GitVirtualProjectNodeStatus.Deleted;
 
-				case GitObjectStatus.NotPresent:
+				case GitObjectStatus.Nonexistent:
 					return GitVirtualProjectNodeStatus.Missing;
 
-				case GitObjectStatus.Untracked:
-					return GitVirtualProjectNodeStatus.Untracked;
-
-				case GitObjectStatus.NotModified:
+				case GitObjectStatus.Unaltered:
 					return GitVirtualProjectNodeStatus.NotModified;
 
 				default:

@@ -22,15 +22,15 @@ namespace PELTELOR.ElreVia.GitIntegration.SelectionVerificationHooks
 		private delegate bool HasState(GitObjectStatus gitObjectStatus);
 
 		/// <summary>
-		/// Checkout filters on working tree state and commit on index state; any other operation
+		/// Staging filters on working tree state and unstaging on index state; any other operation
 		/// throws.
 		/// </summary>
 		public static IGitVirtualProject CreateGitVirtualProject(IEnumerable<IGitStatusEntry> gitRepositoryStatus, Repository repository, int projectHandle, GitSelectionVerificationOperation verificationOperation)
 		{
 			switch (verificationOperation)
 			{
-				case GitSelectionVerificationOperation.Checkout: return CreateGitVirtualProject(gitRepositoryStatus, repository, projectHandle, GitStatusEntryExtension.HasWorkingTreeState);
-				case GitSelectionVerificationOperation.Commit: return CreateGitVirtualProject(gitRepositoryStatus, repository, projectHandle, GitStatusEntryExtension.HasIndexState);
+				case GitSelectionVerificationOperation.StageGitVirtualProjectNodes: return CreateGitVirtualProject(gitRepositoryStatus, repository, projectHandle, GitStatusEntryExtension.HasWorkingTreeState);
+				case GitSelectionVerificationOperation.UnstageGitVirtualProjectNodes: return CreateGitVirtualProject(gitRepositoryStatus, repository, projectHandle, GitStatusEntryExtension.HasIndexState);
 			}
 			throw new ArgumentException(string.Format("'{0}': '{1}' is invalid.", nameof(verificationOperation), verificationOperation));
 		}

@@ -52,7 +52,7 @@ namespace PELTELOR.ElreVia.GitIntegration.SelectionVerificationHooks
 			return gitVirtualProjectNode;
 		}
 		/// <summary>
-		/// Staged and deleted items compare against HEAD; modified and added items compare against
+		/// Staged (index) and deleted items compare against HEAD; modified and added items compare against
 		/// the index, falling back to HEAD when the index has no entry. A Null or missing node
 		/// yields NullGitNode.
 		/// </summary>
@@ -69,19 +69,23 @@ namespace PELTELOR.ElreVia.GitIntegration.SelectionVerificationHooks
 
 				switch (gitStatusEntry.GitObjectStatus)
 				{
-					case GitObjectStatus.Staged:
-					case GitObjectStatus.Deleted:
+					case GitObjectStatus.NewInIndex:
+					case GitObjectStatus.ModifiedInIndex:
+					case GitObjectStatus.DeletedFromIndex:
+					case GitObjectStatus.RenamedInIndex:
+					case GitObjectStatus.TypeChangeInIndex:
+					case GitObjectStatus.DeletedFromWorkdir:
 						{
-							gitNode = GitNodeFactory.CreateGitNodeFromHEAD(relativeFilePath, repository, projectHandle, gitStatusEntryGitNode.Uri, syncStubObject: false);
+							gitNode = GitNodeFactory.CreateGitNodeFromHEAD(relativeFilePath, repository, projectHandle, gitStatusEntryGitNode.Uri, throwException: false);
 							break;
 						}
-					case GitObjectStatus.Modified:
-					case GitObjectStatus.Added:
+					case GitObjectStatus.ModifiedInWorkdir:
+					case GitObjectStatus.NewInWorkdir:
 						{
-							gitNode = GitNodeFactory.CreateGitNodeFromIndex(relativeFilePath, repository, projectHandle, gitStatusEntryGitNode.Uri, syncStubObject: false);
+							gitNode = GitNodeFactory.CreateGitNodeFromIndex(relativeFilePath, repository, projectHandle, gitStatusEntryGitNode.Uri, throwException: false);
 							if (gitNode.IsNull)
 							{
-								gitNode = GitNodeFactory.CreateGitNodeFromHEAD(relativeFilePath, repository, projectHandle, gitStatusEntryGitNode.Uri, syncStubObject: false);
+								gitNode = GitNodeFactory.CreateGitNodeFromHEAD(relativeFilePath, repository, projectHandle, gitStatusEntryGitNode.Uri, throwException: false);
 							}
 							break;
 						}

@@ -67,7 +67,7 @@ namespace PELTELOR.ElreVia.Git.WorkingTree.GitRepository
 
             if (null != m_commit)
             {
-                IRepository repository = m_commit.Repository;
+                IRepository repository = ((IBelongToARepository)m_commit).Repository;
                 if (0 < m_commit.Parents.Count())
                 {
                     foreach (Commit parent in m_commit.Parents)
@@ -75,7 +75,7 @@ namespace PELTELOR.ElreVia.Git.WorkingTree.GitRepository
                         TreeChanges changedFiles = repository.Diff.Compare<TreeChanges>(parent.Tree, m_commit.Tree);
                         foreach (TreeEntryChanges treeEntryChanges in changedFiles)
                         {
-                            IGitTreeEntryChanges gitTreeEntryChanges = GitTreeEntryChanges.CreateGitTreeEntryChanges(treeEntryChanges, parent.Sha);
+                            IGitTreeEntryChanges gitTreeEntryChanges = GitTreeEntryChanges.CreateGitTreeEntryChanges(treeEntryChanges, parent.Sha, null);
                             gitTreeEntryChangesList.Add(gitTreeEntryChanges);
                         }
                     }
@@ -85,7 +85,7 @@ namespace PELTELOR.ElreVia.Git.WorkingTree.GitRepository
                     TreeChanges changedFiles = repository.Diff.Compare<TreeChanges>(null, m_commit.Tree);
                     foreach (TreeEntryChanges treeEntryChanges in changedFiles)
                     {
-                        IGitTreeEntryChanges gitTreeEntryChanges = GitTreeEntryChanges.CreateGitTreeEntryChanges(treeEntryChanges);
+                        IGitTreeEntryChanges gitTreeEntryChanges = GitTreeEntryChanges.CreateGitTreeEntryChanges(treeEntryChanges, null, null);
                         gitTreeEntryChangesList.Add(gitTreeEntryChanges);
                     }
                 }

@@ -192,7 +192,7 @@ namespace PELTELOR.ElreVia.Git.WorkingTree.GitRepository
             IList<IGitTreeEntryChanges> gitTreeEntryChangesList = new List<IGitTreeEntryChanges>();
             if (null != _gitCommit)
             {
-                IRepository repo = _gitCommit.Repository;
+                IRepository repo = ((IBelongToARepository)_gitCommit).Repository;
 
                 if (_gitCommit.Parents.Any())
                 {

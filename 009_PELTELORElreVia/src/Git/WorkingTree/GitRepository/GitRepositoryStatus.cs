@@ -40,10 +40,10 @@ namespace PELTELOR.ElreVia.Git.WorkingTree.GitRepository
         {
             _statusByGuid = statusByGuid;
 
-            // Counts every entry except Ignored and Uninitialized, so untracked or index-only
+            // Counts every entry except Ignored and Invalid, so untracked or index-only
             // changes also make the repository dirty. Evaluated once on first read; the dictionary
             // is not re-read afterwards.
-            m_lazyIsDirty = new System.Lazy<bool>(() => _statusByGuid.Any(guidAndStatus => guidAndStatus.Value.Any(statusEntry => statusEntry.GitObjectStatus != GitObjectStatus.Ignored && statusEntry.GitObjectStatus != GitObjectStatus.Uninitialized)));
+            m_lazyIsDirty = new System.Lazy<bool>(() => _statusByGuid.Any(guidAndStatus => guidAndStatus.Value.Any(statusEntry => statusEntry.GitObjectStatus != GitObjectStatus.Ignored && statusEntry.GitObjectStatus != GitObjectStatus.Invalid)));
 
             // Only entries with a non-zero status whose flags include an index state count here.
             m_lazyIsIndexDirty = new System.Lazy<bool>(
@@ -53,7 +53,7 @@ namespace PELTELOR.ElreVia.Git.WorkingTree.GitRepository
                             statusEntry.GitObjectStatus != 0
                             && statusEntry.GitObjectStatus.HasIndexState())));
 
-            // Working-tree changes count only when the entry is neither Ignored nor Uninitialized,
+            // Working-tree changes count only when the entry is neither Ignored nor Invalid,
             // matching the exclusions of IsDirty.
             m_lazyIsWorkingTreeDirty = new System.Lazy<bool>(
                 () => _statusByGuid.Any(
@@ -61,7 +61,7 @@ namespace PELTELOR.ElreVia.Git.WorkingTree.GitRepository
                         statusEntry =>
                             statusEntry.GitObjectStatus.HasWorkingTreeState()
                             && statusEntry.GitObjectStatus != GitObjectStatus.Ignored
-                            && statusEntry.GitObjectStatus != GitObjectStatus.Uninitialized)));
+                            && statusEntry.GitObjectStatus != GitObjectStatus.Invalid)));
         }
 
         /// <summary>

@@ -301,11 +301,10 @@ namespace PELTELOR.ElreVia.Git.WorkingTree.WorkingTreeRepository
 
         public override void SaveToFile(IGitNode gitNode)
         {
-            String filePath = gitNode.Uri.LocalPath;
-            // Paths are lower-cased, so names differing only in case map to the same file.
-            filePath = filePath.ToLowerInvariant();
-
-            SaveToFile(gitNode, filePath);
+            // The path below the working tree is derived in lower case (GitNodeFactory), so names
+            // differing only in case map to the same file; the working tree's own path keeps its
+            // case.
+            SaveToFile(gitNode, gitNode.Uri.LocalPath);
         }
 
         public static void SaveToFile(IGitNode gitNode, string fullFilePath)

@@ -268,8 +268,8 @@ namespace PELTELOR.ElreVia.GitIntegration.Services
 			{
 				gitNode = indexEntry.GitNode;
 			}
-			else if (workingTreeEntry.GitObjectStatus == GitObjectStatus.Identical ||
-                workingTreeEntry.GitObjectStatus == GitObjectStatus.Renamed && (null == previousWorkingTree || previousWorkingTree.GitObjectStatus != GitObjectStatus.Deleted))
+			else if (workingTreeEntry.GitObjectStatus == GitObjectStatus.Unaltered ||
+                workingTreeEntry.GitObjectStatus == GitObjectStatus.RenamedInWorkdir && (null == previousWorkingTree || previousWorkingTree.GitObjectStatus != GitObjectStatus.DeletedFromWorkdir))
             {
                 gitNode = workingTreeEntry.GitNode;
             }
@@ -277,7 +277,7 @@ namespace PELTELOR.ElreVia.GitIntegration.Services
             {
                 // For a rename the old path is read from HEAD, because the new path does not exist
                 // there yet.
-                if (workingTreeEntry.GitObjectStatus == GitObjectStatus.Renamed)
+                if (workingTreeEntry.GitObjectStatus == GitObjectStatus.RenamedInWorkdir)
                 {
                     workingTreeEntry = previousWorkingTree;
                 }
