@@ -194,7 +194,7 @@ namespace PELTELOR.ElreVia.Git.WorkingTree {
 			var gitCommitLog = new GitModel.GitCommitLog();
 			var filePath = Repository.Head.Tip == null ? null : FindFilePath(Repository.Head.Tip.Tree, UtilsService.ComputeFileName(objectGuid));
 			if (filePath != null) {
-				foreach (var logEntry in GitModel.GitRepository.FullHistory(Repository, filePath, new CommitFilter())) {
+				foreach (var logEntry in GitModel.GitRepository.FullHistory(Repository, filePath, new CommitFilter { SortBy = CommitSortStrategies.Topological | CommitSortStrategies.Time })) {
 					gitCommitLog.Add(logEntry.Commit, objectGuid);
 				}
 			}

@@ -87,12 +87,12 @@ namespace PELTELOR.ElreVia.GitIntegration.GitNode
             // To resolve conflicts, first the gitNode is loaded, so if it is not elrevia object
             // this means it is a not a conflicted object
             IGitNode resolveGitNode = gitNode.IsElreviaObject
-                ? LoadConflictedGitNode(gitNode.Uri.AbsolutePath, gitRepository, gitNode.ProjectHandle, objectKind)
+                ? LoadConflictedGitNode(gitNode.Uri.LocalPath, gitRepository, gitNode.ProjectHandle, objectKind)
                 : gitNode;
 
             if (resolveGitNode != null)
             {
-                var absoluteNodeFilePath = resolveGitNode.Uri.AbsolutePath;
+                var absoluteNodeFilePath = resolveGitNode.Uri.LocalPath;
                 var relativeObjectPath = FileSystemService.MakeRelative(absoluteNodeFilePath, gitRepository.WorkingDirectoryPath);
 
                 var resolveStream = GetConflictedObjectStream(gitRepository, relativeObjectPath, objectKind);
@@ -106,7 +106,7 @@ namespace PELTELOR.ElreVia.GitIntegration.GitNode
             }
             else
             {
-				LongPathFile.SafeDeleteFile(gitNode.Uri.AbsolutePath);
+				LongPathFile.SafeDeleteFile(gitNode.Uri.LocalPath);
             }
         }
 
