@@ -104,8 +104,20 @@ namespace PELTELOR.ElreVia.Core.ComponentModel
 
         public static ComponentModel Singleton { get; } = new ComponentModel();
 
-        /// <summary>The profile handed to [InjectActiveProfile].</summary>
-        public IProfileInformation ActiveProfile { get; set; }
+        /// <summary>The profile handed to [InjectActiveProfile]: the newest version of every plug-in.</summary>
+        public IProfileInformation ActiveProfile { get; set; } = new ProfileInformation(new Profile("Default"));
+
+        private class ProfileInformation : IProfileInformation
+        {
+            public ProfileInformation(Profile profile)
+            {
+                Profile = profile;
+            }
+
+            public Profile Profile { get; }
+
+            public string ProfileName => Profile.Name;
+        }
 
         /// <summary>Makes an existing instance the shared instance of its class.</summary>
         public void RegisterSharedInstance(object instance)
