@@ -1,4 +1,5 @@
 using System;
+using System.Net;
 using System.Diagnostics;
 using PELTELOR.ElreVia.Core.Components;
 
@@ -76,6 +77,19 @@ namespace PELTELOR.ElreVia.Git.GitIntegration
     /// <summary>
     /// The repository has no commit at its head.
     /// </summary>
+    /// <summary>A request to a server that the server answered with an HTTP error status.</summary>
+    [ReleasedClass]
+    public class GitHttpException : GitException
+    {
+        public HttpStatusCode HttpStatusCode { get; }
+
+        public GitHttpException(string message, Exception innerException, HttpStatusCode httpStatusCode)
+            : base(message, innerException, GitErrorCode.ServerRequestFailure)
+        {
+            HttpStatusCode = httpStatusCode;
+        }
+    }
+
     [ReleasedClass]
     public class GitNoHeadTipException : GitException
     {

@@ -12,7 +12,6 @@ using PELTELOR.ElreVia.Git.GitIntegration;
 using PELTELOR.ElreVia.Git.Infos;
 using PELTELOR.ElreVia.GitIntegrationWin.Properties;
 using PELTELOR.ElreVia.GitIntegrationWin.Views.Status;
-using PELTELOR.ElreVia.OptionStorage;
 using PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.Core;
 using ValidationResult = PELTELOR.ElreVia.Git.Services.FileSystemService.ValidationResult;
@@ -99,20 +98,19 @@ namespace PELTELOR.ElreVia.Git
         }
 
         /// <summary>
-        /// Rename, Move and TypeChanged share the MODIFIED color with Change; only Add, Delete and
+        /// Renamed and TypeChanged share the MODIFIED color with Modified; only Added, Deleted and
         /// Unreadable differ.
         /// </summary>
         internal static Color GetChangeKindColor(GitChangeKind changeKind)
         {
             switch (changeKind)
             {
-                case GitChangeKind.Add:
+                case GitChangeKind.Added:
                     return StatusColor.ADDED;
-                case GitChangeKind.Delete:
+                case GitChangeKind.Deleted:
                     return StatusColor.DELETED;
-                case GitChangeKind.Change:
-                case GitChangeKind.Rename:
-                case GitChangeKind.Move:
+                case GitChangeKind.Modified:
+                case GitChangeKind.Renamed:
                 case GitChangeKind.TypeChanged:
                     return StatusColor.MODIFIED;
                 case GitChangeKind.Unreadable:
@@ -315,6 +313,31 @@ namespace PELTELOR.ElreVia.Git
                 case ValidationResult.DirectoryNotEmpty: return Strings.Error_DirectoryNotEmpty;
                 case ValidationResult.GitRepositoryFolder: return Strings.Error_GitRepositoryFolder;
                 default: return Strings.Error_Unknown;
+            }
+        }
+
+        /// <summary>
+        /// The index and working tree variants of a change share one text.
+        /// </summary>
+        public static string GetLocalizedText(GitObjectStatus status)
+        {
+            switch (status)
+            {
+                case GitObjectStatus.Unaltered: return StatusStrings.UI_Status_Unaltered;
+                case GitObjectStatus.NewInIndex:
+                case GitObjectStatus.NewInWorkdir: return StatusStrings.UI_Status_New;
+                case GitObjectStatus.ModifiedInIndex:
+                case GitObjectStatus.ModifiedInWorkdir: return StatusStrings.UI_Status_Modified;
+                case GitObjectStatus.DeletedFromIndex:
+                case GitObjectStatus.DeletedFromWorkdir: return StatusStrings.UI_Status_Deleted;
+                case GitObjectStatus.RenamedInIndex:
+                case GitObjectStatus.RenamedInWorkdir: return StatusStrings.UI_Status_Renamed;
+                case GitObjectStatus.TypeChangeInIndex:
+                case GitObjectStatus.TypeChangeInWorkdir: return StatusStrings.UI_Status_TypeChanged;
+                case GitObjectStatus.Unreadable: return StatusStrings.UI_Status_Unreadable;
+                case GitObjectStatus.Ignored: return StatusStrings.UI_Status_Ignored;
+                case GitObjectStatus.Conflicted: return StatusStrings.UI_Status_Conflicted;
+                default: return StatusStrings.UI_Status_NonExistent;
             }
         }
 

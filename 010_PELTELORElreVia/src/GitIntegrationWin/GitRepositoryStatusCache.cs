@@ -216,7 +216,7 @@ namespace PELTELOR.ElreVia.GitIntegrationWin
       System.Threading.Tasks.Task<IGitRepositoryStatus> gitStatusTaskAsync = null;
       if (APEnvironment.GitIntegration.HasGitWorkingTree(nProjectHandle))
       {
-        gitStatusTaskAsync = new System.Threading.Tasks.Task<IGitRepositoryStatus>(() => APEnvironment.GitIntegration.GitStatus(nProjectHandle, retrieveBlameInfo: true));
+        gitStatusTaskAsync = new System.Threading.Tasks.Task<IGitRepositoryStatus>(() => APEnvironment.GitIntegration.GitStatus(nProjectHandle, bWithoutPayload: false));
       }
       else
       {

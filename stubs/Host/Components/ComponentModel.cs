@@ -143,6 +143,13 @@ namespace PELTELOR.ElreVia.Core.ComponentModel
             return instance;
         }
 
+        /// <summary>The shared instance of the [TypeGuid] class with this GUID when it is a T, else null.</summary>
+        public T GetSharedInstance<T>(Guid typeGuid) where T : class
+        {
+            Type type = ComponentManager.Singleton.TryGetTypeInformation(typeGuid)?.Type;
+            return type != null && !type.IsAbstract && typeof(T).IsAssignableFrom(type) ? (T)GetSharedInstance(type) : null;
+        }
+
         public static object CreateInstance(Type implementation)
         {
             return Activator.CreateInstance(implementation, true);

@@ -1,8 +1,10 @@
 // Stand-in of the host IDE: the engine and its projects (PELTELOR.ElreVia.Core).
 using System;
 using System.Collections.Generic;
+using PELTELOR.ElreVia.Core.Commands;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Views;
 
 namespace PELTELOR.ElreVia.Core
 {
@@ -16,6 +18,9 @@ namespace PELTELOR.ElreVia.Core
         string Path { get; }
 
         bool ReadOnly { get; }
+
+        /// <summary>The nodes selected in the project tree.</summary>
+        ISVNode[] SelectedSVNodes { get; }
 
         void SetDirty();
 
@@ -93,6 +98,12 @@ namespace PELTELOR.ElreVia.Core
         PromptResult Prompt(string stMessage, PromptChoice choice, PromptResult defaultResult, string stMessageKey);
     }
 
+    public interface IMessageService4 : IMessageService3
+    {
+        /// <summary>Asks the user to pick one of the choices; the index picked, -1 when dismissed.</summary>
+        int MultipleChoicePrompt(string stMessage, string[] choices, int nDefaultChoice, bool bCancelable, string stMessageKey);
+    }
+
     /// <summary>Folders for temporary files.</summary>
     public interface ITemporaryFileService
     {
@@ -133,5 +144,13 @@ namespace PELTELOR.ElreVia.Core
     public interface IEngine10 : IEngine8
     {
         IProjects Projects { get; }
+
+        /// <summary>The main window; null in batch mode.</summary>
+        IFrame Frame { get; }
+
+        ICommandManager CommandManager { get; }
+
+        /// <summary>Calls the delegate on the main window's thread (at once when there is none); waits when bSynchronous.</summary>
+        object InvokeInPrimaryThread(Delegate method, object[] args, bool bSynchronous);
     }
 }

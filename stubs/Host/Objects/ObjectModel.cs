@@ -1,5 +1,6 @@
 // Stand-in of the host IDE: objects, meta-objects, the project structure and the object manager (PELTELOR.ElreVia.Core.Objects).
 using System;
+using System.Drawing;
 using System.Collections.Generic;
 using System.IO;
 using PELTELOR.ElreVia.Core;
@@ -56,6 +57,14 @@ namespace PELTELOR.ElreVia.Core.Objects
     }
 
     /// <summary>The description of a project object: name, GUID, parent, properties and its content.</summary>
+    /// <summary>A node selected in the project tree.</summary>
+    public interface ISVNode
+    {
+        Guid ObjectGuid { get; }
+
+        Type ObjectType { get; }
+    }
+
     public interface IMetaObject : IMetaObjectStub, IArchivable
     {
         IObject Object { get; }
@@ -320,6 +329,19 @@ namespace PELTELOR.ElreVia.Core.Objects
 
     public interface IObjectManager20 : IObjectManager
     {
+        IObjectFactoryManager ObjectFactoryManager { get; }
+    }
+
+    /// <summary>Creates objects of a type; its icon stands for the type.</summary>
+    public interface IObjectFactory
+    {
+        Icon SmallIcon { get; }
+    }
+
+    public interface IObjectFactoryManager
+    {
+        /// <summary>The factories of objects of the type (empty when none).</summary>
+        IObjectFactory[] GetFactories(Type objectType);
     }
 
     /// <summary>A node offered by an IProjectSource; the host takes its object into the new project.</summary>

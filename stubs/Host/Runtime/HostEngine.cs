@@ -3,8 +3,12 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Windows.Forms;
 using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Commands;
+using PELTELOR.ElreVia.Core.ComponentModel;
 using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Views;
 using PELTELOR.ElreVia.Core.Objects;
 
 namespace PELTELOR.ElreVia.Host
@@ -106,21 +110,92 @@ namespace PELTELOR.ElreVia.Host
         }
     }
 
-    /// <summary>Messages go to the host's log; a prompt is answered by PromptHandler, else by its default.</summary>
-    public class HostMessageService : IMessageService3
+    /// <summary>
+    /// Messages go to the host's log, and in the main window to message boxes too; a prompt is
+    /// answered by PromptHandler (MultipleChoiceHandler), else in the window by the user, else by its default.
+    /// </summary>
+    public class HostMessageService : IMessageService4
     {
         /// <summary>Answers prompts (message, choice, default, key); null: the default answer is taken.</summary>
         public Func<string, PromptChoice, PromptResult, string, PromptResult> PromptHandler { get; set; }
 
-        public void Error(string stMessage, string stMessageKey) => HostRuntime.Log.WriteLine($"Error [{stMessageKey}]: {stMessage}");
+        /// <summary>Answers multiple-choice prompts (message, choices, default, key) with an index, -1 = dismissed.</summary>
+        public Func<string, string[], int, string, int> MultipleChoiceHandler { get; set; }
 
-        public void Information(string stMessage, string stMessageKey) => HostRuntime.Log.WriteLine($"Information [{stMessageKey}]: {stMessage}");
+        private static Form Window => HostRuntime.Engine.Frame?.Form;
+
+        public void Error(string stMessage, string stMessageKey)
+        {
+            HostRuntime.Log.WriteLine($"Error [{stMessageKey}]: {stMessage}");
+            if (Window != null)
+            {
+                MessageBox.Show(Window, stMessage, stMessageKey, MessageBoxButtons.OK, MessageBoxIcon.Error);
+            }
+        }
+
+        public void Information(string stMessage, string stMessageKey)
+        {
+            HostRuntime.Log.WriteLine($"Information [{stMessageKey}]: {stMessage}");
+            if (Window != null)
+            {
+                MessageBox.Show(Window, stMessage, stMessageKey, MessageBoxButtons.OK, MessageBoxIcon.Information);
+            }
+        }
 
         public PromptResult Prompt(string stMessage, PromptChoice choice, PromptResult defaultResult, string stMessageKey)
         {
-            PromptResult result = PromptHandler?.Invoke(stMessage, choice, defaultResult, stMessageKey) ?? defaultResult;
+            PromptResult result = PromptHandler?.Invoke(stMessage, choice, defaultResult, stMessageKey)
+                ?? (Window != null ? AskUser(stMessage, choice, stMessageKey) : defaultResult);
             HostRuntime.Log.WriteLine($"Prompt [{stMessageKey}] ({choice}): {stMessage} → {result}");
             return result;
+        }
+
+        public int MultipleChoicePrompt(string stMessage, string[] choices, int nDefaultChoice, bool bCancelable, string stMessageKey)
+        {
+            int result = MultipleChoiceHandler?.Invoke(stMessage, choices, nDefaultChoice, stMessageKey)
+                ?? (Window != null ? AskUser(stMessage, choices, nDefaultChoice, bCancelable, stMessageKey) : nDefaultChoice);
+            HostRuntime.Log.WriteLine($"Prompt [{stMessageKey}] ({string.Join("/", choices)}): {stMessage} → {result}");
+            return result;
+        }
+
+        private static PromptResult AskUser(string stMessage, PromptChoice choice, string stMessageKey)
+        {
+            var buttons = choice == PromptChoice.OKCancel ? MessageBoxButtons.OKCancel
+                : choice == PromptChoice.YesNo ? MessageBoxButtons.YesNo : MessageBoxButtons.YesNoCancel;
+            switch (MessageBox.Show(Window, stMessage, stMessageKey, buttons, MessageBoxIcon.Question))
+            {
+                case DialogResult.OK: return PromptResult.OK;
+                case DialogResult.Yes: return PromptResult.Yes;
+                case DialogResult.No: return PromptResult.No;
+                default: return PromptResult.Cancel;
+            }
+        }
+
+        /// <summary>A dialog with one button per choice; closing it (when cancelable) gives -1.</summary>
+        private static int AskUser(string stMessage, string[] choices, int nDefaultChoice, bool bCancelable, string stMessageKey)
+        {
+            using (var form = new Form { Text = stMessageKey, FormBorderStyle = FormBorderStyle.FixedDialog, ControlBox = bCancelable, AutoSize = true, AutoSizeMode = AutoSizeMode.GrowAndShrink, StartPosition = FormStartPosition.CenterParent, ShowInTaskbar = false })
+            {
+                var panel = new FlowLayoutPanel { FlowDirection = FlowDirection.TopDown, AutoSize = true, Padding = new Padding(10) };
+                panel.Controls.Add(new Label { Text = stMessage, AutoSize = true, MaximumSize = new System.Drawing.Size(400, 0) });
+                var buttons = new FlowLayoutPanel { AutoSize = true };
+                int result = -1;
+                for (int i = 0; i < choices.Length; i++)
+                {
+                    int index = i;
+                    var button = new Button { Text = choices[i], AutoSize = true };
+                    button.Click += (s, e) => { result = index; form.Close(); };
+                    buttons.Controls.Add(button);
+                    if (i == nDefaultChoice)
+                    {
+                        form.AcceptButton = button;
+                    }
+                }
+                panel.Controls.Add(buttons);
+                form.Controls.Add(panel);
+                form.ShowDialog(Window);
+                return result;
+            }
         }
     }
 
@@ -149,6 +224,26 @@ namespace PELTELOR.ElreVia.Host
         public IProjects Projects => HostProjects;
 
         public HostMessageService HostMessageService { get; } = new HostMessageService();
+
+        /// <summary>Set by the host program when it opens its main window.</summary>
+        public IFrame Frame { get; set; }
+
+        public ICommandManager CommandManager => (ICommandManager)ComponentModel.Singleton.GetSharedInstance(typeof(HostCommandManager));
+
+        public object InvokeInPrimaryThread(Delegate method, object[] args, bool bSynchronous)
+        {
+            Form window = Frame?.Form;
+            if (window == null || !window.InvokeRequired)
+            {
+                return method.DynamicInvoke(args);
+            }
+            if (bSynchronous)
+            {
+                return window.Invoke(method, args);
+            }
+            window.BeginInvoke(method, args);
+            return null;
+        }
 
         public IMessageService MessageService => HostMessageService;
 

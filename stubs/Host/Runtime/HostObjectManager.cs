@@ -371,6 +371,14 @@ namespace PELTELOR.ElreVia.Host
     [TypeGuid("{1F8A2B3C-4D5E-4F60-8172-93A4B5C6D705}")]
     public class HostObjectManager : IObjectManager20
     {
+        /// <summary>The stand-in's object types come without factories.</summary>
+        private class NoObjectFactories : IObjectFactoryManager
+        {
+            public IObjectFactory[] GetFactories(Type objectType) => new IObjectFactory[0];
+        }
+
+        public IObjectFactoryManager ObjectFactoryManager { get; } = new NoObjectFactories();
+
         private static HostProject Project(int nProjectHandle)
         {
             return HostRuntime.Engine?.HostProjects.GetHostProject(nProjectHandle)

@@ -162,6 +162,9 @@ namespace PELTELOR.ElreVia.Host
 
         public bool Dirty { get; private set; }
 
+        /// <summary>Set by the project tree of the main window.</summary>
+        public ISVNode[] SelectedSVNodes { get; set; } = new ISVNode[0];
+
         public HostProjectStructure Structure { get; }
 
         public HostUndoManager UndoManager { get; }

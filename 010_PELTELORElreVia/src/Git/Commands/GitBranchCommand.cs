@@ -63,7 +63,7 @@ namespace PELTELOR.ElreVia.Git.Commands
     {
       get
       {
-        return APEnvironment.InterlockDecisionsService.CheckWithUpdate(InterlockAction.GitBranch, false);
+        return APEnvironment.InterlockDecisionsService.CheckWithUpdate(InterlockAction.Branch, false);
       }
     }
 

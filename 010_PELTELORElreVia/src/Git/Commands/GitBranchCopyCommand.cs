@@ -1,6 +1,5 @@
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.Core.Help;
 using PELTELOR.ElreVia.Git.GitIntegration;
 using PELTELOR.ElreVia.Git.GitIntegration.Interlock;
 using PELTELOR.ElreVia.Git.Infos;
@@ -67,7 +66,7 @@ namespace PELTELOR.ElreVia.Git.Commands
     {
       get
       {
-        return APEnvironment.InterlockDecisionsService.CheckWithUpdate(InterlockAction.GitBranchCopy, false);
+        return APEnvironment.InterlockDecisionsService.CheckWithUpdate(InterlockAction.BranchCopy, false);
       }
     }
 

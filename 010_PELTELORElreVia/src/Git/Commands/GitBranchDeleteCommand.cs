@@ -1,6 +1,5 @@
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.Core.Help;
 using PELTELOR.ElreVia.Git.GitIntegration.Interlock;
 using PELTELOR.ElreVia.Git.Infos;
 using PELTELOR.ElreVia.Git.UI;
@@ -62,7 +61,7 @@ namespace PELTELOR.ElreVia.Git.Commands
     {
       get
       {
-        return APEnvironment.InterlockDecisionsService.CheckWithUpdate(InterlockAction.GitBranchDelete, false);
+        return APEnvironment.InterlockDecisionsService.CheckWithUpdate(InterlockAction.BranchDelete, false);
       }
     }
 

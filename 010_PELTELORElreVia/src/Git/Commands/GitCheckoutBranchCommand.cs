@@ -74,7 +74,7 @@ namespace PELTELOR.ElreVia.Git.Commands
 		/// <returns>true, if the command should be enabled</returns>
 		public override bool Enabled
 		{
-			get { return APEnvironment.InterlockDecisionsService.CheckWithUpdate(InterlockAction.CheckoutBranch); }
+			get { return APEnvironment.InterlockDecisionsService.CheckWithUpdate(InterlockAction.Checkout); }
 		}
 
 		#endregion

@@ -61,9 +61,8 @@ namespace PELTELOR.ElreVia.Git.Commands
 			if (promptResult != PromptResult.Cancel) {
 				argumentsDictionary = new ArgumentsDictionary();
 				argumentsDictionary.Add(PRIMARY_PROJECT_HANDLE_KEY, Convert.ToString(nProjectHandle));
-				// Stored as a bool here; GetSwitchCleanUpFileSystemOrDefault parses it back as a
-				// string, so the value must round-trip through its string form.
-				argumentsDictionary.Add(CLEAN_UP_FILESYSTEM_KEY, promptResult == PromptResult.Yes);
+				// Stored in its string form, which GetSwitchCleanUpFileSystemOrDefault parses back.
+				argumentsDictionary.Add(CLEAN_UP_FILESYSTEM_KEY, Convert.ToString(promptResult == PromptResult.Yes));
 			}
 
 			return argumentsDictionary;
@@ -111,7 +110,7 @@ namespace PELTELOR.ElreVia.Git.Commands
 		/// <returns>Returns true if the command is enabled</returns>
 		public override bool Enabled
 		{
-			get { return APEnvironment.InterlockDecisionsService.CheckWithUpdate(InterlockAction.DeInit); }
+			get { return APEnvironment.InterlockDecisionsService.CheckWithUpdate(InterlockAction.Deinit); }
 		}
 
 		/// <summary>

@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Messages;
-using PELTELOR.ElreVia.Core.UI;
 using PELTELOR.ElreVia.Git.GitIntegration;
 using PELTELOR.ElreVia.Git.GitIntegration.Interlock;
 using PELTELOR.ElreVia.Git.Messages;
@@ -30,7 +29,7 @@ namespace PELTELOR.ElreVia.Git.Commands
         /// Re-evaluated on every query through the interlock service, so menu state follows the
         /// current repository state rather than a cached value.
         /// </summary>
-        public override bool Enabled { get { return APEnvironment.InterlockDecisionsService.CheckWithUpdate(InterlockAction.Git_MergeBranch); } }
+        public override bool Enabled { get { return APEnvironment.InterlockDecisionsService.CheckWithUpdate(InterlockAction.Merge); } }
 
         public override void ExecuteBatch(ArgumentsDictionary argumentsDictionary)
         {
@@ -102,7 +101,7 @@ namespace PELTELOR.ElreVia.Git.Commands
 
                 // The confirmation comes before the arguments are built, so a cancelled prompt
                 // produces no batch command at all.
-                if (APEnvironment.MessageService.Prompt(string.Format(Strings.Commands_Git_Branch_Merge_Prompt, sBranchName), PromptChoice.OKCancel, PromptResult.Cancel, "MergeBranchPrompt") != PromptResult.OK)
+                if (APEnvironment.MessageService.Prompt(string.Format(Strings.Commands_Git_Branch_Merge_Prompt, sBranchName, GetCurrentBranch(projHandle)?.CanonicalName), PromptChoice.OKCancel, PromptResult.Cancel, "MergeBranchPrompt") != PromptResult.OK)
                 {
                     return null;
                 }

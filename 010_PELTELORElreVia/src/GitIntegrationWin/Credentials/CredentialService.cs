@@ -1,8 +1,7 @@
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Git.GitIntegration;
-using PELTELOR.ElreVia.Git.APEnvironment;
+using PELTELOR.ElreVia.Git;
 using PELTELOR.ElreVia.GitIntegrationWin.Credentials.WincredAPI;
-using PELTELOR.ElreVia.Git.Utilities;
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;

@@ -1,7 +1,6 @@
 using System.Reactive.Linq;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Commands;
-using PELTELOR.ElreVia.Core.Logging;
 using PELTELOR.ElreVia.Core.MessageStorage;
 using PELTELOR.ElreVia.Git.GitIntegration;
 using PELTELOR.ElreVia.Git.GitIntegration.Events;

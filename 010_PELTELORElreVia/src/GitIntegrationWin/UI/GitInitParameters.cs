@@ -72,7 +72,7 @@ namespace PELTELOR.ElreVia.GitIntegrationWin.UI
         private void OnBrowseFolderClick(object sender, EventArgs e)
         {
             // open dialog to the currently selected directory
-            if (FileSystemService.IsValidGitProjectStoragePath(this.m_gitProjectStoragePathTextBox.Text) == ValidationResult.Success)
+            if (FileSystemService.IsValidGitProjectStoragePath(this.m_gitProjectStoragePathTextBox.Text) == ValidationResult.OK)
             {
                 // The browser starts in the typed folder only when it passes the general path
                 // check. Otherwise it opens at its own previous or default selection.
@@ -108,7 +108,7 @@ namespace PELTELOR.ElreVia.GitIntegrationWin.UI
             // Init requires the stricter empty-folder check, while the browse button only uses the
             // general path check.
             ValidationResult result = FileSystemService.IsValidEmptyGitProjectStoragePath(this.m_gitProjectStoragePathTextBox.Text);
-            if (result == ValidationResult.Success)
+            if (result == ValidationResult.OK)
             {
                 // An empty message removes the error icon from the text box.
                 this.m_errorProvider.SetError(this.m_gitProjectStoragePathTextBox, string.Empty);

@@ -100,7 +100,7 @@ namespace PELTELOR.ElreVia.GitIntegrationWin.UI
         {
             // The destination must pass the empty-folder check, not just the general path check.
             ValidationResult result = FileSystemService.IsValidEmptyGitProjectStoragePath(this._txtBxDestination.Text);
-            if (result == ValidationResult.Success)
+            if (result == ValidationResult.OK)
             {
                 this._errorPvdr.SetError(this._txtBxDestination, string.Empty);
                 this._btnOK.Enabled = true;
@@ -121,7 +121,7 @@ namespace PELTELOR.ElreVia.GitIntegrationWin.UI
         private void OnButtonOpenDestinationSelectClick(object sender, EventArgs e)
         {
             // open dialog to the currently selected directory
-            if (FileSystemService.IsValidGitProjectStoragePath(this._txtBxDestination.Text) == ValidationResult.Success)
+            if (FileSystemService.IsValidGitProjectStoragePath(this._txtBxDestination.Text) == ValidationResult.OK)
             {
                 this._fbdDestination.SelectedPath = this._txtBxDestination.Text;
             }

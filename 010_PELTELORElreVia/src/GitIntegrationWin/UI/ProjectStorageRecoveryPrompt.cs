@@ -58,7 +58,7 @@ namespace PELTELOR.ElreVia.GitIntegrationWin.UI
             this._errorPvdr.SetError(this._txtBxRepositoryPath, string.Empty);
 
             // Checking this raises OnCloseProjectCheckedChanged. That sets
-            // SelectedRecoveryStrategy to CloseProject and disables the path controls. Without it,
+            // SelectedRecoveryStrategy to CancelLoadingProject and disables the path controls. Without it,
             // no option is selected and the strategy keeps its enum default.
             this._rdBtnCloseProject.Checked = true;
         }
@@ -115,7 +115,7 @@ namespace PELTELOR.ElreVia.GitIntegrationWin.UI
                 return null;
             }
 
-            // The text box path is passed for every strategy, not only UseNewRepository. For the
+            // The text box path is passed for every strategy, not only SelectNewRepositoryPath. For the
             // other strategies it still holds the old path or whatever was typed.
             return new UserDecisionForRecovery(
                 dialog.SelectedRecoveryStrategy, 
@@ -132,7 +132,7 @@ namespace PELTELOR.ElreVia.GitIntegrationWin.UI
             // This uses the general storage-path check, not the empty-folder check used by the
             // init and move dialogs.
             ValidationResult result = FileSystemService.IsValidGitProjectStoragePath(this._txtBxRepositoryPath.Text);
-            if (result == ValidationResult.Success)
+            if (result == ValidationResult.OK)
             {
                 this._errorPvdr.SetError(this._txtBxRepositoryPath, string.Empty);
                 this._btnOK.Enabled = true;
@@ -157,7 +157,7 @@ namespace PELTELOR.ElreVia.GitIntegrationWin.UI
             // checked. The guard makes only the newly checked option act.
             if (this._rdBtnCloseProject.Checked)
             {
-                this.SelectedRecoveryStrategy = GitRecoveryStrategy.CloseProject;
+                this.SelectedRecoveryStrategy = GitRecoveryStrategy.CancelLoadingProject;
                 this._btnNewRepositoryPathSelect.Enabled = false;
                 this._txtBxRepositoryPath.Enabled = false;
             }
@@ -172,7 +172,7 @@ namespace PELTELOR.ElreVia.GitIntegrationWin.UI
         {
             if (this._rdBtnDeinit.Checked)
             {
-                this.SelectedRecoveryStrategy = GitRecoveryStrategy.GitDeinit;
+                this.SelectedRecoveryStrategy = GitRecoveryStrategy.ContinueLoadingProject;
                 this._btnNewRepositoryPathSelect.Enabled = false;
                 this._txtBxRepositoryPath.Enabled = false;
             }
@@ -186,10 +186,10 @@ namespace PELTELOR.ElreVia.GitIntegrationWin.UI
         private void OnNewRepositoryCheckedChanged(object sender, EventArgs e)
         {
             // The radio button field named ExistingRepoPath maps to
-            // GitRecoveryStrategy.UseNewRepository.
+            // GitRecoveryStrategy.SelectNewRepositoryPath.
             if (this._rdBtnExistingRepoPath.Checked)
             {
-                this.SelectedRecoveryStrategy = GitRecoveryStrategy.UseNewRepository;
+                this.SelectedRecoveryStrategy = GitRecoveryStrategy.SelectNewRepositoryPath;
                 this._btnNewRepositoryPathSelect.Enabled = true;
                 this._txtBxRepositoryPath.Enabled = true;
             }
@@ -203,7 +203,7 @@ namespace PELTELOR.ElreVia.GitIntegrationWin.UI
         private void OnNewRepositoryPathSelectClick(object sender, EventArgs e)
         {
             // open dialog to the currently selected directory
-            if (FileSystemService.IsValidGitProjectStoragePath(this._txtBxRepositoryPath.Text) == ValidationResult.Success)
+            if (FileSystemService.IsValidGitProjectStoragePath(this._txtBxRepositoryPath.Text) == ValidationResult.OK)
             {
                 // The browser is seeded with the typed path only if it passes the general check.
                 this._fbdNewRepositoryPath.SelectedPath = this._txtBxRepositoryPath.Text;

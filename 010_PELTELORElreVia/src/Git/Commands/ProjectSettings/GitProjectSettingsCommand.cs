@@ -58,7 +58,7 @@ namespace PELTELOR.ElreVia.Git.Commands.ProjectSettings
         /// </summary>
         /// <value><c>true</c> if enabled; otherwise, <c>false</c>.</value>
         /// <UsedInElreviaVersion>3.5.14.0</UsedInElreviaVersion>
-        public override bool Enabled => APEnvironment.InterlockDecisionsService.CheckWithUpdate(InterlockAction.OpenProjectSettings, false);
+        public override bool Enabled => APEnvironment.InterlockDecisionsService.CheckWithUpdate(InterlockAction.ProjectSettings, false);
 
         /// <summary>
         /// Gets the name of the batch command.<br />

@@ -1,12 +1,11 @@
-using System;
 using System.Drawing;
 using System.Windows.Forms;
-using PELTELOR.ElreVia.Core;
+using System;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.OnlineHelp;
-using PELTELOR.ElreVia.Git.Command;
-using PELTELOR.ElreVia.Git.GitIntegration;
+using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Git.GitIntegration.Interlock;
+using PELTELOR.ElreVia.Git.GitIntegration;
 using PELTELOR.ElreVia.Git.Infos;
 using PELTELOR.ElreVia.Git.Messages;
 using PELTELOR.ElreVia.Git.Services;
@@ -75,7 +74,7 @@ namespace PELTELOR.ElreVia.Git.Commands.Remotes
         /// </summary>
         /// <value><c>true</c> if enabled; otherwise, <c>false</c>.</value>
         public override bool Enabled =>
-            APEnvironment.InterlockDecisionsService.CheckWithUpdate(InterlockAction.GitRemoteAdd, false);
+            APEnvironment.InterlockDecisionsService.CheckWithUpdate(InterlockAction.RemoteAdd, false);
 
         /// <summary>
         /// Executes this command as a <i>CommandBatch</i>. The batch command name can be found in BatchCommand.

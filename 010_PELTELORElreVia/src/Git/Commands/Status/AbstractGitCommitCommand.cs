@@ -22,7 +22,7 @@ namespace PELTELOR.ElreVia.Git.Commands.Status
 
         public override string Description { get { return Strings.Commands_Git_Commit_Description; } }
 
-        public override bool Enabled { get { return APEnvironment.InterlockDecisionsService.CheckWithUpdate(InterlockAction.Git_Commit); } }
+        public override bool Enabled { get { return APEnvironment.InterlockDecisionsService.CheckWithUpdate(InterlockAction.Commit); } }
 
         public abstract bool HasChangesToCommit(int nProjectHandle);
 

@@ -28,7 +28,7 @@ namespace PELTELOR.ElreVia.Git.Commands.Status
 
         public override Icon SmallIcon { get { return Resources.Ico_Operation_Stage; } }
 
-        public override bool Enabled { get { return APEnvironment.InterlockDecisionsService.CheckWithUpdate(InterlockAction.Git_Add); } }
+        public override bool Enabled { get { return APEnvironment.InterlockDecisionsService.CheckWithUpdate(InterlockAction.Add); } }
 
         public override string[] BatchCommand
         {

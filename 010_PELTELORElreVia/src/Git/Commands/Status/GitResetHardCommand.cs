@@ -27,7 +27,7 @@ namespace PELTELOR.ElreVia.Git.Commands.Status
             get { return BATCH_COMMAND; }
         }
 
-        public override bool Enabled { get { return APEnvironment.InterlockDecisionsService.CheckWithUpdate(InterlockAction.Git_ResetHard); } }
+        public override bool Enabled { get { return APEnvironment.InterlockDecisionsService.CheckWithUpdate(InterlockAction.ResetHard); } }
 
         public override void ExecuteBatch(ArgumentsDictionary argumentsDictionary)
         {

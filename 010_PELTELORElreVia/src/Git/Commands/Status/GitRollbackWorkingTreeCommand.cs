@@ -19,7 +19,7 @@ namespace PELTELOR.ElreVia.Git.Commands.Status
 
         public static Guid TypeGuid => ((TypeGuidAttribute)typeof(GitRollbackWorkingTreeCommand).GetCustomAttributes(typeof(TypeGuidAttribute), false)[0]).Guid;
 
-        public override bool Enabled { get { return APEnvironment.InterlockDecisionsService.CheckWithUpdate(InterlockAction.Git_RollbackWorkingTree); } }
+        public override bool Enabled { get { return APEnvironment.InterlockDecisionsService.CheckWithUpdate(InterlockAction.RollbackWorkingTree); } }
 
         private static readonly string[] BATCH_COMMAND = { "Git", "RollbackWorkingTree" };
         public override string[] BatchCommand

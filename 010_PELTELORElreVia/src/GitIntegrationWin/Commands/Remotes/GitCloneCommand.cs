@@ -52,7 +52,7 @@ namespace PELTELOR.ElreVia.GitIntegrationWin.Commands.Remotes
         /// <summary>
         /// <see cref="ElreVia.CommandService.ICommand.Enabled"/>
         /// </summary>
-        public override bool Enabled => APEnvironment.InterlockDecisionsService.CheckWithUpdate(InterlockAction.GIT_CLONE, false);
+        public override bool Enabled => APEnvironment.InterlockDecisionsService.CheckWithUpdate(InterlockAction.Clone, false);
         /// <summary>
         /// <see cref="AbstractGitCommand.BatchCommand"/>
         /// </summary>
@@ -154,7 +154,7 @@ namespace PELTELOR.ElreVia.GitIntegrationWin.Commands.Remotes
 
             // Anything other than the Valid result is rejected, including paths that exist but are
             // not empty.
-            if (FileSystemService.IsValidEmptyGitProjectStoragePath(gitProjectStoragePath) != GitProjectStoragePathValidationResult.Valid)
+            if (FileSystemService.IsValidEmptyGitProjectStoragePath(gitProjectStoragePath) != FileSystemService.ValidationResult.OK)
             {
                 throw new System.ArgumentException($"gitProjectStoragePath: '{gitProjectStoragePath}' is not valid.");
             }
@@ -227,7 +227,7 @@ namespace PELTELOR.ElreVia.GitIntegrationWin.Commands.Remotes
             IProgressCallback progcall = Engine.StartLengthyOperation();
             try
             {
-                workingTree = GitIntegration.GitClone(projectLocation, projectName, sourceUrl, gitProjectStoragePath, progcall);
+                workingTree = APEnvironment.GitIntegration.GitClone(projectLocation, projectName, sourceUrl, gitProjectStoragePath, progcall);
             }
             catch (Git.GitIntegration.GitException exc)
             {

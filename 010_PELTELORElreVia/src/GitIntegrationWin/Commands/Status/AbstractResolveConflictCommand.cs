@@ -16,7 +16,7 @@ namespace PELTELOR.ElreVia.GitIntegrationWin.Commands.Status
 		{
 			// A null status info is never accepted.
 			return (statusInfo != null) && 
-				   (statusInfo.GitObjectStatus == GitObjectStatusEnum.Conflicted);
+				   (statusInfo.GitObjectStatus == GitObjectStatus.Conflicted);
 		}
 
 		public virtual ArgumentsDictionary CreateBatchArgumentDictionary(bool bInvokedByContextMenu, GitObjectStatusInfo preselectedStatusObject)

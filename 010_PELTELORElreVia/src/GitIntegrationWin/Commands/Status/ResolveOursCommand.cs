@@ -2,10 +2,10 @@ using System;
 using System.Linq;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.OnlineHelp;
-using PELTELOR.ElreVia.Core.UndoManagement;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.Commands;
 using PELTELOR.ElreVia.Core.Messages;
+using PELTELOR.ElreVia.Git;
 using static PELTELOR.ElreVia.Git.APEnvironment;
 using PELTELOR.ElreVia.Git.Commands;
 using PELTELOR.ElreVia.Git.GitIntegration;
@@ -51,7 +51,7 @@ namespace PELTELOR.ElreVia.GitIntegrationWin.Commands.Status
 
             // The object is accepted only while Git still reports a conflict for its file; the two
             // out values are discarded.
-            return GitIntegration.HasConflict(statusInfo.GitStatusEntry.GitNode.ProjectHandle, statusInfo.GitStatusEntry.ObjectFilePath, out _, out _);
+            return APEnvironment.GitIntegration.HasConflict(statusInfo.GitStatusEntry.GitNode.ProjectHandle, statusInfo.GitStatusEntry.ObjectFilePath, out _, out _);
         }
         /// <summary>
         /// see <see cref="AbstractGitCommand.ExecuteBatch"/>
@@ -90,7 +90,7 @@ namespace PELTELOR.ElreVia.GitIntegrationWin.Commands.Status
             var progcall = Engine.StartLengthyOperation();
             try
             {
-                GitIntegration.ResolveConflictUsingOurs(nProjectHandle, nodeToResolve);
+                APEnvironment.GitIntegration.ResolveConflictUsingOurs(nProjectHandle, nodeToResolve);
             }
             finally
             {

@@ -61,6 +61,6 @@ namespace PELTELOR.ElreVia.GitIntegrationWin.Commands.Status
 			}
 		}
 
-		private static readonly string[] BATCH_COMMAND = { "Git", "Resolve", "Ours" };
+		private static readonly string[] BATCH_COMMAND = { "Git", "Resolve", "Theirs" };
 	}
 }
