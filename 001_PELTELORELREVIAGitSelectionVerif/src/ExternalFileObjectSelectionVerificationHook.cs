@@ -25,8 +25,8 @@ namespace PELTELOR.ELREVIA.Git.SelectionVerificationHook
             IGitSelectionVerificationResult result = APEnvironment.CreateGitSelectionVerificationResult();
             switch (gitSelectionVerificationParameters.VerificationOperation)
             {
-                case GitSelectionVerificationOperation.Unspecified:
-                    result.ErrorCause = GitSelectionVerificationErrorCause.VerificationOperation;
+                case GitSelectionVerificationOperation.Undefined:
+                    result.ErrorCause = GitSelectionVerificationErrorCause.InvalidOperation;
                     result.ErrorMessage = GetType().Name + " failed.";
                     return result;
                 case GitSelectionVerificationOperation.None:
@@ -34,8 +34,8 @@ namespace PELTELOR.ELREVIA.Git.SelectionVerificationHook
             }
             switch (gitSelectionVerificationParameters.VerificationAction)
             {
-                case GitSelectionVerificationAction.Unspecified:
-                    result.ErrorCause = GitSelectionVerificationErrorCause.VerificationAction;
+                case GitSelectionVerificationAction.Undefined:
+                    result.ErrorCause = GitSelectionVerificationErrorCause.InvalidAction;
                     result.ErrorMessage = GetType().Name + " failed.";
                     return result;
                 case GitSelectionVerificationAction.None:

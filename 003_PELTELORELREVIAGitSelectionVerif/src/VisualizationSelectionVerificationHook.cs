@@ -34,7 +34,7 @@ namespace PELTELOR.ELREVIA.Git.SelectionVerificationHook
             switch (gitSelectionVerificationParameters.VerificationOperation)
             {
                 case GitSelectionVerificationOperation.None:
-                    gitSelectionVerificationResult.ErrorCause = GitSelectionVerificationErrorCause.UnknownOperation;
+                    gitSelectionVerificationResult.ErrorCause = GitSelectionVerificationErrorCause.InvalidOperation;
                     gitSelectionVerificationResult.ErrorMessage = GetType().Name + " failed.";
                     return gitSelectionVerificationResult;
                 case GitSelectionVerificationOperation.Revert:
@@ -44,7 +44,7 @@ namespace PELTELOR.ELREVIA.Git.SelectionVerificationHook
             switch (gitSelectionVerificationParameters.VerificationAction)
             {
                 case GitSelectionVerificationAction.None:
-                    gitSelectionVerificationResult.ErrorCause = GitSelectionVerificationErrorCause.UnknownAction;
+                    gitSelectionVerificationResult.ErrorCause = GitSelectionVerificationErrorCause.InvalidAction;
                     gitSelectionVerificationResult.ErrorMessage = GetType().Name + " failed.";
                     return gitSelectionVerificationResult;
                 case GitSelectionVerificationAction.FollowUp:
@@ -118,8 +118,8 @@ namespace PELTELOR.ELREVIA.Git.SelectionVerificationHook
 
             switch (projectNode.GitVirtualProjectNodeStatus)
             {
-                case GitVirtualProjectNodeStatus.REMOVED:        // but, in Revert case not handled
-                case GitVirtualProjectNodeStatus.MODIFIED:
+                case GitVirtualProjectNodeStatus.Removed:        // but, in Revert case not handled
+                case GitVirtualProjectNodeStatus.Modified:
                     return true;
             }
 

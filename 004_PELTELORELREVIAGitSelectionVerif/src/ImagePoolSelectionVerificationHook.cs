@@ -44,7 +44,7 @@ namespace PELTELOR.ELREVIA.Git.SelectionVerificationHook
                 case GitSelectionVerificationOperation.None:
                     return gitSelectionVerificationResult;
                 case GitSelectionVerificationOperation.Undefined:
-                    gitSelectionVerificationResult.ErrorCause = GitSelectionVerificationErrorCause.PluginInconsistency;
+                    gitSelectionVerificationResult.ErrorCause = GitSelectionVerificationErrorCause.InvalidOperation;
                     gitSelectionVerificationResult.ErrorMessage = GetType().Name + " failed.";
                     return gitSelectionVerificationResult;
                 default:
@@ -56,7 +56,7 @@ namespace PELTELOR.ELREVIA.Git.SelectionVerificationHook
                 case GitSelectionVerificationAction.None:
                     return gitSelectionVerificationResult;
                 case GitSelectionVerificationAction.Undefined:
-                    gitSelectionVerificationResult.ErrorCause = GitSelectionVerificationErrorCause.PluginError;
+                    gitSelectionVerificationResult.ErrorCause = GitSelectionVerificationErrorCause.InvalidAction;
                     gitSelectionVerificationResult.ErrorMessage = GetType().Name + " failed.";
                     return gitSelectionVerificationResult;
                 default:

@@ -7,7 +7,7 @@ using PELTELOR.ElreVia.Git.GitIntegration;
 using PELTELOR.ElreVia.Core.ComponentModel;
 using PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.Core.DeviceObject;
+using PELTELOR.ElreVia.DeviceObject;
 
 namespace PELTELOR.ELREVIA.Git.SelectionVerificationHook
 {
@@ -75,10 +75,10 @@ namespace PELTELOR.ELREVIA.Git.SelectionVerificationHook
 									
 			switch(gitSelectionVerificationParameters.VerificationOperation)
 			{
-				// An undefined operation is reported as a technical error, while an undefined
-				// action below is reported as forbidden.
+				// An undefined operation is reported as an invalid operation, an undefined
+				// action below as an invalid action.
 				case GitSelectionVerificationOperation.Undefined:
-        			resultStatic.ErrorCause = GitSelectionVerificationErrorCause.TechnicalError;
+        			resultStatic.ErrorCause = GitSelectionVerificationErrorCause.InvalidOperation;
             		resultStatic.ErrorMessage = GetType().Name + " failed.";
         			return resultStatic;
         		case GitSelectionVerificationOperation.None:
@@ -91,7 +91,7 @@ namespace PELTELOR.ELREVIA.Git.SelectionVerificationHook
 			switch(gitSelectionVerificationParameters.VerificationAction)
 			{
 				case GitSelectionVerificationAction.Undefined:
-					resultStatic.ErrorCause = GitSelectionVerificationErrorCause.Forbidden;
+					resultStatic.ErrorCause = GitSelectionVerificationErrorCause.InvalidAction;
             		resultStatic.ErrorMessage = GetType().Name + " failed.";
         			return resultStatic;
 				case GitSelectionVerificationAction.None:
@@ -140,10 +140,11 @@ namespace PELTELOR.ELREVIA.Git.SelectionVerificationHook
 			
 			GitVirtualProjectNodeStatus gitStates = projectNode.GitVirtualProjectNodeStatus;
 			
-			// Only nodes that differ from a commit or the working tree are pulled in; unchanged
-			// linked items stay out of the selection.
-			if(gitStates != GitVirtualProjectNodeStatus.CommitDifference 
-				&& gitStates != GitVirtualProjectNodeStatus.WorkingTreeDifference)
+			// Only nodes that differ from a commit or the working tree (added or modified on the
+			// side the operation works on) are pulled in; unchanged linked items stay out of the
+			// selection.
+			if(gitStates != GitVirtualProjectNodeStatus.Added 
+				&& gitStates != GitVirtualProjectNodeStatus.Modified)
 				return false;
 
 			IGitNode gitNode = projectNode.CurrentGitNode;

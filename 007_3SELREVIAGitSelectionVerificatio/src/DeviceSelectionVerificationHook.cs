@@ -23,12 +23,12 @@ namespace PELTELOR.ELREVIA.Git.SelectionVerificationHook
 
             #region runtime verification context validation
 
-            // Invalid reports an error and None skips verification; every other operation goes on
+            // Undefined reports an error and None skips verification; every other operation goes on
             // to the action check.
             switch (gitSelectionVerificationParameters.VerificationOperation)
             {
-                case GitSelectionVerificationOperation.Invalid:
-                    gitSelectionVerificationResult.ErrorCause = GitSelectionVerificationErrorCause.InvalidVerificationOperation;
+                case GitSelectionVerificationOperation.Undefined:
+                    gitSelectionVerificationResult.ErrorCause = GitSelectionVerificationErrorCause.InvalidOperation;
                     gitSelectionVerificationResult.ErrorMessage = GetType().Name + " failed.";
                     return gitSelectionVerificationResult;
                 case GitSelectionVerificationOperation.None:
@@ -41,8 +41,8 @@ namespace PELTELOR.ELREVIA.Git.SelectionVerificationHook
             // reported first.
             switch (gitSelectionVerificationParameters.VerificationAction)
             {
-                case GitSelectionVerificationAction.Invalid:
-                    gitSelectionVerificationResult.ErrorCause = GitSelectionVerificationErrorCause.InvalidVerificationAction;
+                case GitSelectionVerificationAction.Undefined:
+                    gitSelectionVerificationResult.ErrorCause = GitSelectionVerificationErrorCause.InvalidAction;
                     gitSelectionVerificationResult.ErrorMessage = GetType().Name + " failed.";
                     return gitSelectionVerificationResult;
                 case GitSelectionVerificationAction.None:
