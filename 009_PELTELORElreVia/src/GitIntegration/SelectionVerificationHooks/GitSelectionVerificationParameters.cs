@@ -10,21 +10,21 @@ namespace PELTELOR.ElreVia.GitIntegration.SelectionVerificationHooks
 	public class GitSelectionVerificationParameters : IGitSelectionVerificationParameters
 	{
 		/// <summary>
-		/// -1 is outside the enum's named values, so an instance built without an operation fails
-		/// validation with InvalidOperation.
+		/// Undefined (-1) until set, so an instance built without an operation fails validation
+		/// with InvalidOperation.
 		/// </summary>
 		public GitSelectionVerificationOperation VerificationOperation
 		{
 			get;
 			private set;
-		} = (GitSelectionVerificationOperation)(-1);
+		} = GitSelectionVerificationOperation.Undefined;
 		
 
 		public GitSelectionVerificationAction VerificationAction
 		{
 			get;
 			private set;
-		} = (GitSelectionVerificationAction)(-1);
+		} = GitSelectionVerificationAction.Undefined;
 		
 
 		public IList<IGitVirtualProjectNode> Request
