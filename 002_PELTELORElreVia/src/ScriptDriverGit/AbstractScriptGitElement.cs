@@ -71,7 +71,7 @@ namespace PELTELOR.ElreVia.ScriptDriverGit
             IProjectStructure ps = APEnvironment.ObjectMgr.GetProjectStructure(nProjectHandle);
             // The structure is checked for the object first, so script objects are made only for
             // guids present in the project.
-            if ((ps != null) && (ps.FindNode(objectGuid) != null))
+            if ((ps != null) && (ps.FindNode(objectGuid, true) != null))
             {
                 // The script object is created through the script driver, not the object manager.
                 result = APEnvironment.ScriptDriverProjects.CreateScriptObject(scriptProject, objectGuid);

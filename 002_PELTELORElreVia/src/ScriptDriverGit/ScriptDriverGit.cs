@@ -16,8 +16,9 @@ namespace PELTELOR.ElreVia.ScriptDriverGit
             executor.ProvideObjectForScript("git", new ScriptDriverGitImpl(executor));
 
             executor.ProvideObjectForScript("GitObjectStatus", APEnvironment.ScriptEngine.PrepareType(typeof(Git.GitIntegration.GitObjectStatus)));
-            executor.ProvideObjectForScript("GitObjectWorkingTreeStatus", APEnvironment.ScriptEngine.PrepareType(typeof(Git.GitIntegration.GitObjectWorkingTreeStatus)));
-            executor.ProvideObjectForScript("GitObjectIndexStatus", APEnvironment.ScriptEngine.PrepareType(typeof(Git.GitIntegration.GitObjectIndexStatus)));
+            // The working-tree and the index states are both members of GitObjectStatus.
+            executor.ProvideObjectForScript("GitObjectWorkingTreeStatus", APEnvironment.ScriptEngine.PrepareType(typeof(Git.GitIntegration.GitObjectStatus)));
+            executor.ProvideObjectForScript("GitObjectIndexStatus", APEnvironment.ScriptEngine.PrepareType(typeof(Git.GitIntegration.GitObjectStatus)));
             executor.ProvideObjectForScript("GitChangeKind", APEnvironment.ScriptEngine.PrepareType(typeof(Git.GitIntegration.GitChangeKind)));
             executor.ProvideObjectForScript("GitMergeStatus", APEnvironment.ScriptEngine.PrepareType(typeof(Git.GitIntegration.GitMergeStatus)));
         }

@@ -1,7 +1,6 @@
 using System;
 
 using PELTELOR.ElreVia.ScriptEngine;
-using PELTELOR.ElreVia.Engine;
 using System.Collections;
 using System.Collections.Generic;
 using PELTELOR.ElreVia.ScriptEngine.BasicFunctionality;

@@ -1,10 +1,8 @@
 using System;
 
-using PELTELOR.ElreVia.Core.Interfaces;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.ScriptEngine;
 using PELTELOR.ElreVia.ScriptEngine.BasicFunctionality;
-using PELTELOR.ElreVia.ScriptEngine.MessageStorage;
 using PELTELOR.ElreVia.Git.GitIntegration;
 
 namespace PELTELOR.ElreVia.ScriptDriverGit
