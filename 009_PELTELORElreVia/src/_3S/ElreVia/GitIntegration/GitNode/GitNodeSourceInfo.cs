@@ -34,7 +34,7 @@ namespace PELTELOR.ElreVia.GitIntegration.GitNode
         /// <returns>An instance of <see cref="GitNodeSourceInfo"/> that is correctly initialized.</returns>
         public static IGitNodeSourceInfo CreateGitNodeHistoryInfo(string commitSha)
         {
-            return new GitNodeSourceInfo(GitNodeSource.Commit, commitSha);
+            return new GitNodeSourceInfo(GitNodeSource.History, commitSha);
         }
 
         /// <summary>

@@ -256,6 +256,12 @@ namespace PELTELOR.ElreVia.GitIntegration.Services
         {
             IGitNode gitNode = null;
 
+            // An unchanged parent has no status entry: HEAD, index and working tree hold the same file.
+            if (!gitStatus.TryGetValue(parentGuid, out _))
+            {
+                return WorkingTreeService.Singleton[nProjectHandle].GetGitNode(parentGuid);
+            }
+
             var indexEntry = gitStatus.GetIndexStatusEntry(parentGuid);
             var workingTreeEntry = gitStatus.GetWorkingTreeStatusEntry(parentGuid);
             var previousWorkingTree = gitStatus[parentGuid].GetPreviousWorkingTreeStatus();
