@@ -39,5 +39,14 @@ namespace PELTELOR.ElreVia.Git.GitIntegration
         Conflicted,
         [ReleasedEnumMember]
         Nonexistent,
+        /// <summary>The object is transient: it has no file.</summary>
+        [ReleasedEnumMember]
+        Transient,
+        /// <summary>The status is being read; it is not known yet.</summary>
+        [ReleasedEnumMember]
+        Suspended,
+        /// <summary>A project one of whose objects has a change.</summary>
+        [ReleasedEnumMember]
+        HasChanges,
     }
 }

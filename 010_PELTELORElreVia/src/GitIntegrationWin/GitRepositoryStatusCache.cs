@@ -1,5 +1,6 @@
 namespace PELTELOR.ElreVia.GitIntegrationWin
 {
+  using System;
   using System.Collections.Generic;
   using System.Reactive.Disposables;
 
@@ -7,7 +8,6 @@ namespace PELTELOR.ElreVia.GitIntegrationWin
   using APEnvironment = PELTELOR.ElreVia.Git.APEnvironment;
   using PELTELOR.ElreVia.Git.GitIntegration;
   using PELTELOR.ElreVia.Git.GitIntegration.Events;
-  using PELTELOR.ElreVia.Git.GitIntegration.Features;
 
   /// <summary>
   /// Process-wide cache of repository status per project handle. A missing entry is first filled

@@ -1,4 +1,5 @@
 using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Git;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Git.GitIntegration;
@@ -46,15 +47,15 @@ namespace PELTELOR.ElreVia.GitIntegrationWin
 
         /// <summary>
         /// Puts one icon on the whole project. Transient entries are ignored, and any other entry
-        /// not None marks the project as changed. For example, {Transient, None} gives the normal
-        /// icon and {None, Modified} gives the modified icon.
+        /// not Unaltered marks the project as changed. For example, {Transient, Unaltered} gives the
+        /// normal icon and {Unaltered, ModifiedInWorkdir} gives the modified icon.
         /// </summary>
         private void RootRenderingCallback(INavigatorControl control, int nProjectHandle, ref String stText, ref Color foreColor, ref Color backColor, ref FontStyle fontStyle, ref Icon[] decoratingIcons)
         {
             if (APEnvironment.GitIntegration.HasGitWorkingTree(nProjectHandle))
             {
                 Boolean hasChangedObjects = m_gitRepositoryStatusCache[nProjectHandle].Where(s => s.GitObjectStatus != GitObjectStatus.Transient).
-                                                                    Any(s => s.GitObjectStatus != GitObjectStatus.None);
+                                                                    Any(s => s.GitObjectStatus != GitObjectStatus.Unaltered);
                 Icon icon;
                 if (hasChangedObjects)
                 {
@@ -62,7 +63,7 @@ namespace PELTELOR.ElreVia.GitIntegrationWin
                 }
                 else
                 {
-                    icon = GitObjectWorkingTreeStatusToIcon(GitObjectStatus.None);
+                    icon = GitObjectWorkingTreeStatusToIcon(GitObjectStatus.Unaltered);
                 }
                 AddIcon(ref decoratingIcons, icon);
             }
@@ -248,8 +249,8 @@ namespace PELTELOR.ElreVia.GitIntegrationWin
                 }
                 else
                 {
-                    // An object with no entry in the status cache is shown as Untracked.
-                    gitObjectStatus = GitObjectStatus.Untracked;
+                    // The status holds changed files only: an object with no entry is unaltered.
+                    gitObjectStatus = GitObjectStatus.Unaltered;
                 }
 
                 Icon icon = this.GitObjectWorkingTreeStatusToIcon(gitObjectStatus);
@@ -264,31 +265,31 @@ namespace PELTELOR.ElreVia.GitIntegrationWin
         /// <returns>Dominant status.</returns>
         static private GitObjectStatus GetDominantStatus(IList<IGitStatusEntry> gitStatusEntries)
         {
-            // Priority order: working-tree HasConflicts or Missing first, then an Added index
-            // entry, then working-tree Modified, then Deleted. Otherwise the working-tree status
-            // is returned, or None if there is no working-tree entry. For example, working tree
-            // Modified with index Added gives Added.
-            GitObjectStatus screenStatus = gitStatusEntries.GetWorkingTreeStatus()?.GitObjectStatus ?? GitObjectStatus.None;
+            // Priority order: working-tree Conflicted or DeletedFromWorkdir first, then a NewInIndex
+            // entry, then ModifiedInWorkdir, then the previous index entry DeletedFromIndex.
+            // Otherwise the working-tree status is returned, or Unaltered if there is no
+            // working-tree entry. For example, ModifiedInWorkdir with NewInIndex gives NewInIndex.
+            GitObjectStatus screenStatus = gitStatusEntries.GetWorkingTreeStatus()?.GitObjectStatus ?? GitObjectStatus.Unaltered;
 
-            if (screenStatus == GitObjectStatus.HasConflicts ||
-                screenStatus == GitObjectStatus.Missing)
+            if (screenStatus == GitObjectStatus.Conflicted ||
+                screenStatus == GitObjectStatus.DeletedFromWorkdir)
             {
                 return screenStatus;
             }
 
             IGitStatusEntry indexStatus = gitStatusEntries.GetIndexStatus();
-            if (indexStatus != null && indexStatus.GitObjectStatus == GitObjectStatus.Added)
+            if (indexStatus != null && indexStatus.GitObjectStatus == GitObjectStatus.NewInIndex)
             {
                 return indexStatus.GitObjectStatus;
             }
 
-            if (screenStatus == GitObjectStatus.Modified)
+            if (screenStatus == GitObjectStatus.ModifiedInWorkdir)
             {
                 return screenStatus;
             }
 
-            IGitStatusEntry headStatus = gitStatusEntries.GetIndexStatus();
-            if (headStatus != null && headStatus.GitObjectStatus == GitObjectStatus.Deleted)
+            IGitStatusEntry headStatus = gitStatusEntries.GetPreviousIndexStatus();
+            if (headStatus != null && headStatus.GitObjectStatus == GitObjectStatus.DeletedFromIndex)
             {
                 return headStatus.GitObjectStatus;
             }
@@ -332,23 +333,22 @@ namespace PELTELOR.ElreVia.GitIntegrationWin
             {
                 switch (gitObjectStatus)
                 {
-                    case GitObjectStatus.None:
+                    case GitObjectStatus.Unaltered:
                         ico = Resources.Ico_Status_Normal;
                         break;
-                    case GitObjectStatus.Added:
+                    case GitObjectStatus.NewInIndex:
                         ico = Resources.Ico_Status_Added;
                         break;
-                    case GitObjectStatus.Deleted:
-                    case GitObjectStatus.Modified:
-                    case GitObjectStatus.UnStaged:
+                    case GitObjectStatus.DeletedFromIndex:
+                    case GitObjectStatus.ModifiedInWorkdir:
                     case GitObjectStatus.HasChanges:
                         ico = Resources.Ico_Status_Modified;
                         break;
-                    case GitObjectStatus.Untracked:
+                    case GitObjectStatus.NewInWorkdir:
                         ico = Resources.Refresh;
                         break;
-                    case GitObjectStatus.HasConflicts:
-                    case GitObjectStatus.Missing:
+                    case GitObjectStatus.Conflicted:
+                    case GitObjectStatus.DeletedFromWorkdir:
                         ico = Resources.Ico_Status_Conflict_Red;
                         break;
                     // Any status not listed here, Transient among them, gets the error icon.

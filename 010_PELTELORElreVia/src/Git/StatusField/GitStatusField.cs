@@ -11,11 +11,9 @@ using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.Views;
 using PELTELOR.ElreVia.Git.Commands;
 using PELTELOR.ElreVia.Git.GitIntegration.Events;
-using PELTELOR.ElreVia.Git.Help;
 using PELTELOR.ElreVia.Git.Infos;
 using PELTELOR.ElreVia.Git.Messages;
-using PELTELOR.ElreVia.Git.Progress;
-using PELTELOR.ElreVia.Git.UiRepresentation;
+using static PELTELOR.ElreVia.Git.UiRepresentation;
 using PELTELOR.ElreVia.GitIntegrationWin.Properties;
 using PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.Views;
@@ -74,7 +72,7 @@ namespace PELTELOR.ElreVia.Git.StatusField
 				{
 					sFormat = Strings.GitStatusField_Text_Conflicted;
 				}
-				else if (currentGitOperation == CurrentGitOperation.MERGING)
+				else if (currentGitOperation == CurrentGitOperation.Merge)
 				{
 					sFormat = Strings.GitStatusField_Text_Merging;
 				}
@@ -92,7 +90,7 @@ namespace PELTELOR.ElreVia.Git.StatusField
 				{
 					return OperationColor.CONFLICTS;
 				}
-				else if (currentGitOperation == CurrentGitOperation.MERGING)
+				else if (currentGitOperation == CurrentGitOperation.Merge)
 				{
 					return OperationColor.MERGING;
 				}
@@ -115,7 +113,7 @@ namespace PELTELOR.ElreVia.Git.StatusField
 			get {
 				bool hasConflicts = APEnvironment.GitIntegration.HasConflicts(GetPrimaryProjectHandle());
 				CurrentGitOperation currentGitOperation = APEnvironment.GitIntegration.GetCurrentGitOperation(GetPrimaryProjectHandle());
-				if (!hasConflicts && currentGitOperation == CurrentGitOperation.NONE)
+				if (!hasConflicts && currentGitOperation == CurrentGitOperation.None)
 				{
 					return GIT_STATUS_FIELD_WIDTH;
 				}
@@ -149,7 +147,7 @@ namespace PELTELOR.ElreVia.Git.StatusField
 				{
 					sFormat = Strings.GitStatusField_TTT_Conflicted;
 				}
-				else if (currentGitOperation == CurrentGitOperation.MERGING)
+				else if (currentGitOperation == CurrentGitOperation.Merge)
 				{
 					sFormat = Strings.GitStatusField_TTT_Merging;
 				}

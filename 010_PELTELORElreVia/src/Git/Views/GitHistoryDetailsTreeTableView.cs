@@ -2,7 +2,7 @@ using PELTELOR.ElreVia.Controls.Controls;
 using System.ComponentModel;
 using System.Windows.Forms;
 
-namespace PELTELOR.ElreVia.Git.Views
+namespace PELTELOR.ElreVia.Git.Views.GitHistory
 {
     public class GitHistoryDetailsTreeTableView : PELTELOR.ElreVia.Controls.Controls.TreeTableView
     {

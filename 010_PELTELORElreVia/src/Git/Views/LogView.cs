@@ -5,7 +5,6 @@ using System.Windows.Forms;
 
 using PELTELOR.ElreVia.Controls.Controls;
 using PELTELOR.ElreVia.Core.Views;
-using PELTELOR.ElreVia.Engine;
 using PELTELOR.ElreVia.GitIntegration;
 using PELTELOR.ElreVia.Git.Infos;
 using PELTELOR.ElreVia.Git.GitIntegration;
@@ -29,8 +28,6 @@ namespace PELTELOR.ElreVia.Git.Views
             this.gitLogOverviewTreeTableView.ExpandAll();
             this.gitLogDetailTreeTableView.Model = (ITreeTableModel)(new GitLogDetailsTreeTableModel());
             this.gitLogDetailTreeTableView.ExpandAll();
-
-            this.gitLogOverviewTreeTableView.SelectionChanged += OnOverviewTreeTableViewSelectionChanged;
         }
         #endregion
 

@@ -1,9 +1,7 @@
 using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Core.Command;
 using PELTELOR.ElreVia.Core.Commands;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.OnlineHelp;
-using PELTELOR.ElreVia.Git.Command;
 using PELTELOR.ElreVia.Git.GitIntegration;
 using PELTELOR.ElreVia.Git.GitIntegration.Interlock;
 using PELTELOR.ElreVia.Git.Messages;

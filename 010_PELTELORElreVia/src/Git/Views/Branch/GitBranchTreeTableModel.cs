@@ -78,7 +78,7 @@ namespace PELTELOR.ElreVia.Git.Views.Branch
                 { ColumsIndex.IsTracking, BranchStrings.UI_BranchView_Column_Tracking },
                 { ColumsIndex.FriendlyName, BranchStrings.UI_BranchView_Column_FriendlyName },
                 { ColumsIndex.CanonicalName, BranchStrings.UI_BranchView_Column_CanonicalName },
-                { ColumsIndex.RemoteName, BranchStrings.UI_BranchView_Column_Remote },
+                { ColumsIndex.RemoteName, BranchStrings.UI_BranchView_Column_RemoteName },
                 { ColumsIndex.UpstreamBranchCanonicalName, BranchStrings.UI_BranchView_Column_UpstreamCanonicalName },
                 { ColumsIndex.TrackedBranchFriendlyName, BranchStrings.UI_BranchView_Column_TrackedFriendlyName },
                 { ColumsIndex.TrackedBranchCanonicalName,  BranchStrings.UI_BranchView_Column_TrackedCanonicalName }

@@ -1,17 +1,11 @@
-using PELTELOR.ElreVia.Controls;
 using PELTELOR.ElreVia.Controls.Controls;
 using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Core.Extensibility;
-using PELTELOR.ElreVia.Core.Extensibility.Registry;
 using PELTELOR.ElreVia.Core.OnlineHelp;
-using PELTELOR.ElreVia.Core.Reporting;
 using PELTELOR.ElreVia.Core.Views;
-using PELTELOR.ElreVia.Core.Validation;
 using PELTELOR.ElreVia.Git.GitIntegration;
 using PELTELOR.ElreVia.Git.GitIntegration.Events;
 using PELTELOR.ElreVia.GitIntegrationWin.Controller;
 using PELTELOR.ElreVia.GitIntegrationWin.Views.GitHistory;
-using PELTELOR.ElreVia.GitIntegrationWin.Validations;
 using System;
 using System.ComponentModel;
 using System.Diagnostics.CodeAnalysis;

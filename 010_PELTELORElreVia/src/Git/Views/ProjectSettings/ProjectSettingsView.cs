@@ -1,6 +1,5 @@
 namespace PELTELOR.ElreVia.Git.Views.ProjectSettings {
     using PELTELOR.ElreVia.Core;
-    using PELTELOR.ElreVia.Core.Extensions;
     using PELTELOR.ElreVia.Core.OnlineHelp;
     using PELTELOR.ElreVia.Core.Views;
     using PELTELOR.ElreVia.Git.GitIntegration.Events;

@@ -1,11 +1,7 @@
 namespace PELTELOR.ElreVia.Git.Views.Remotes {
-    using PELTELOR.ElreVia.Commands;
-    using PELTELOR.ElreVia.Controls;
     using PELTELOR.ElreVia.Controls.Controls;
     using PELTELOR.ElreVia.Core;
     using PELTELOR.ElreVia.Core.Components;
-    using PELTELOR.ElreVia.Core.Extensions;
-    using PELTELOR.ElreVia.Core.ObjectManagement;
     using PELTELOR.ElreVia.Core.OnlineHelp;
     using PELTELOR.ElreVia.Core.Views;
     using PELTELOR.ElreVia.Git.Commands.Remotes;

@@ -1,6 +1,5 @@
 using System;
 
-using PELTELOR.ElreVia.Controls.Properties;
 using PELTELOR.ElreVia.Core.Commands;
 using PELTELOR.ElreVia.Git.Infos;
 using PELTELOR.ElreVia.Git.GitIntegration;

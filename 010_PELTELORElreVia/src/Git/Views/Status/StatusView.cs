@@ -17,8 +17,6 @@ using PELTELOR.ElreVia.Git.GitIntegration.Interlock;
 using PELTELOR.ElreVia.Git.Views.Status.TreeTableModels;
 using PELTELOR.ElreVia.Git.GitIntegration.Events;
 using System.Reactive.Disposables;
-using PELTELOR.ElreVia.Engine;
-using PELTELOR.ElreVia.Git.MessageService.MessageService;
 using PELTELOR.ElreVia.Utilities;
 
 namespace PELTELOR.ElreVia.Git.Views.Status
@@ -358,13 +356,13 @@ namespace PELTELOR.ElreVia.Git.Views.Status
             bool hasValidGitHeadTip = HasGitHeadTip();
 
             m_btnAdd.Enabled = hasUnstagedChangesSelected &&
-                               APEnvironment.InterlockDecisionsService.CheckWithUpdate(InterlockAction.GitAdd, false);
+                               APEnvironment.InterlockDecisionsService.CheckWithUpdate(InterlockAction.Add, false);
 
-            bool interlockDisallowsCommit = APEnvironment.InterlockDecisionsService.CheckWithUpdate(InterlockAction.GitCommit, false);
+            bool interlockDisallowsCommit = APEnvironment.InterlockDecisionsService.CheckWithUpdate(InterlockAction.Commit, false);
             m_btnCommit.Enabled = interlockDisallowsCommit;
             m_tsbtnCommitComplete.Enabled = interlockDisallowsCommit;
 
-            m_btnRollbackUnstaged.Enabled = hasUnstagedChanges && hasValidGitHeadTip;
+            m_btnRollbackUnstaged.Enabled = hasUnstagedChangesSelected && hasValidGitHeadTip;
 
             m_btnResetMixed.Enabled = hasStagedChangesSelected;
             m_tsbtnResetHard.Enabled = hasAnyChanges && hasValidGitHeadTip;
@@ -719,14 +717,14 @@ namespace PELTELOR.ElreVia.Git.Views.Status
         }
 
         /// <summary>
-        /// Passes all unstaged changes from the model, not just the selected ones.
+        /// Passes the selected unstaged changes.
         /// </summary>
         private void OnButtonRollbackUnstagedChangesClick(object sender, EventArgs e)
         {
             try
             {
                 Controller.GitRollbackUnstagedChanges(
-                    Model.UnstagedChanges.Select(change => change.GitNode));
+                    ViewModel.UnstagedChangesSelection.Select(change => change.GitNode));
             }
             catch (Exception exception)
             {

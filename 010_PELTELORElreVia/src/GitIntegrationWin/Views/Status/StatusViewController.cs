@@ -196,12 +196,12 @@ namespace PELTELOR.ElreVia.GitIntegrationWin.Views.Status
 
         public LDictionary<AbstractChangesTreeTableNode, bool> ApplySelectionVerificationHooksUnstaged(IEnumerable<AbstractChangesTreeTableNode> allNodesOfTTV)
         {
-            return ApplySelectionVerificationHooks(allNodesOfTTV, GitSelectionVerificationOperation.ProcessUnstaged);
+            return ApplySelectionVerificationHooks(allNodesOfTTV, GitSelectionVerificationOperation.StageGitVirtualProjectNodes);
         }
 
         public LDictionary<AbstractChangesTreeTableNode, bool> ApplySelectionVerificationHooksStaged(IEnumerable<AbstractChangesTreeTableNode> allNodesOfTTV)
         {
-            return ApplySelectionVerificationHooks(allNodesOfTTV, GitSelectionVerificationOperation.ProcessStaged);
+            return ApplySelectionVerificationHooks(allNodesOfTTV, GitSelectionVerificationOperation.UnstageGitVirtualProjectNodes);
         }
 
         /// <summary>
@@ -223,12 +223,12 @@ namespace PELTELOR.ElreVia.GitIntegrationWin.Views.Status
                     if (allNodesOfTTV.Any<AbstractChangesTreeTableNode>(n => n.IsSelectionRequested))
                     {
                         // selections assured
-                        verificationAction = GitSelectionVerificationAction.SelectionRequest;
+                        verificationAction = GitSelectionVerificationAction.Commit;
                     }
                     else if (allNodesOfTTV.Any<AbstractChangesTreeTableNode>(n => n.IsDeselectionRequested))
                     {
                         // deselections assured
-                        verificationAction = GitSelectionVerificationAction.DeselectionRequest;
+                        verificationAction = GitSelectionVerificationAction.Restore;
                     }
                     else
                     {
@@ -297,7 +297,7 @@ namespace PELTELOR.ElreVia.GitIntegrationWin.Views.Status
             LList<Uri> uriList;
             switch (verificationAction)
             {
-                case GitSelectionVerificationAction.SelectionRequest:
+                case GitSelectionVerificationAction.Commit:
                     uriList = new LList<Uri>(
                     // fetch all nodes that are selected or will be selected
                     allNodesOfTTV.Where(n => n.IsSelectionRequested || n.IsSelected)
@@ -306,7 +306,7 @@ namespace PELTELOR.ElreVia.GitIntegrationWin.Views.Status
                     );
                     break;
 
-                case GitSelectionVerificationAction.DeselectionRequest:
+                case GitSelectionVerificationAction.Restore:
                     uriList = new LList<Uri>(
                     // fetch all nodes that are deselected or will be deselected
                     allNodesOfTTV.Where(n => n.IsDeselectionRequested || !n.IsSelected)
@@ -353,10 +353,10 @@ namespace PELTELOR.ElreVia.GitIntegrationWin.Views.Status
 
             switch (verificationParameters.VerificationAction)
             {
-                case GitSelectionVerificationAction.SelectionRequest:
+                case GitSelectionVerificationAction.Commit:
                     bViewNodeIsSelected = true;
                     break;
-                case GitSelectionVerificationAction.DeselectionRequest:
+                case GitSelectionVerificationAction.Restore:
                     bViewNodeIsSelected = false;
                     break;
                 default:

@@ -1,7 +1,5 @@
 using PELTELOR.ElreVia.Controls.Controls;
 using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Core.Extensibility.Registry;
-using PELTELOR.ElreVia.Engine;
 using PELTELOR.ElreVia.Git.GitIntegration;
 using PELTELOR.ElreVia.Git.Views.GitHistory;
 using PELTELOR.ElreVia.GitIntegrationWin.Properties;
@@ -9,7 +7,6 @@ using PELTELOR.ElreVia.GitIntegrationWin.Views.GitHistory.UiModel;
 using System.Diagnostics.CodeAnalysis;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.Commands;
-using PELTELOR.ElreVia.Core.Reporting;
 using System.Drawing;
 
 namespace PELTELOR.ElreVia.Git.Views.GitHistory.TreeTableRenderer

@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using PELTELOR.ElreVia.Git.Commands;
-using PELTELOR.ElreVia.Engine;
 using PELTELOR.ElreVia.Utilities;
 using System.Windows.Forms;
 using PELTELOR.ElreVia.Git.Commands.Remotes;

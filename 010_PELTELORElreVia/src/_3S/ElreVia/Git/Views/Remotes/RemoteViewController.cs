@@ -1,5 +1,4 @@
 using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Engine;
 using PELTELOR.ElreVia.Git.GitIntegration;
 using PELTELOR.ElreVia.Git.Infos;
 

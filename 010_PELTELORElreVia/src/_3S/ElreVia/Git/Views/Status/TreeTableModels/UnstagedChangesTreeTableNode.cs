@@ -1,9 +1,7 @@
-using PELTELOR.ElreVia.Engine;
 using PELTELOR.ElreVia.Git.Commands;
 using PELTELOR.ElreVia.Git.GitIntegration;
 using PELTELOR.ElreVia.Git.Infos;
 using PELTELOR.ElreVia.Git.Services;
-using PELTELOR.ElreVia.Git.Services.Messages;
 using System;
 
 namespace PELTELOR.ElreVia.Git.Views.Status.TreeTableModels
