@@ -66,6 +66,7 @@ namespace PELTELOR.ElreVia.NavigatorControl
         {
             m_images.Images.Add(string.Empty, new Bitmap(ICON_SIZE * MAX_ICONS, ICON_SIZE));
             m_tree.ImageList = m_images;
+            m_tree.AfterSelect += OnAfterSelect;
             Controls.Add(m_tree);
             foreach (Type type in ComponentModel.Singleton.FindImplementations(typeof(INavigatorControlExtension4)))
             {
@@ -135,6 +136,32 @@ namespace PELTELOR.ElreVia.NavigatorControl
             {
                 BuildTree();
             }
+        }
+
+        /// <summary>The selected object becomes the project's selection (none for the project node).</summary>
+        private void OnAfterSelect(object sender, TreeViewEventArgs e)
+        {
+            HostProject project = HostRuntime.Engine.HostProjects.GetHostProject(HostRuntime.Engine.Projects.PrimaryProject?.Handle ?? -1);
+            if (project != null)
+            {
+                var objectGuid = (Guid)e.Node.Tag;
+                project.SelectedSVNodes = objectGuid == Guid.Empty
+                    ? new ISVNode[0]
+                    : new ISVNode[] { new SelectedNode(objectGuid, m_objectManager.GetMetaObjectStub(project.Handle, objectGuid).ObjectType) };
+            }
+        }
+
+        private class SelectedNode : ISVNode
+        {
+            public SelectedNode(Guid objectGuid, Type objectType)
+            {
+                ObjectGuid = objectGuid;
+                ObjectType = objectType;
+            }
+
+            public Guid ObjectGuid { get; }
+
+            public Type ObjectType { get; }
         }
 
         public void UpdateNodes(Guid[] objectGuids)
