@@ -106,10 +106,10 @@ namespace PELTELOR.ElreVia.Host
             MessageAdded?.Invoke(this, entry);
         }
 
-        /// <summary>One line: severity, category, prefix and text.</summary>
-        public static string Format(KeyValuePair<IMessageCategory, IMessage> entry)
+        /// <summary>One line: severity, prefix and text.</summary>
+        public static string Format(IMessage message)
         {
-            return $"[{entry.Value.Severity}] {entry.Key?.Text}: {entry.Value.Prefix} {entry.Value.Text}";
+            return $"[{message.Severity}] {message.Prefix}: {message.Text}";
         }
     }
 }

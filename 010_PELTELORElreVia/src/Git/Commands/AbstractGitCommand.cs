@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Linq;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Commands;
+using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Messages;
 using PELTELOR.ElreVia.Git.Infos;
 using PELTELOR.ElreVia.Git.Messages;
@@ -22,6 +23,9 @@ namespace PELTELOR.ElreVia.Git.Commands
         public const string PRIMARY_PROJECT_HANDLE_KEY = BatchArguments.PrimaryProjectHandleKey;
         public const string GIT_PROJECT_STORAGE_PATH_KEY = "GitProjectStoragePath";
         public const string REMOTE_NAME_KEY = "RemoteName";
+
+        /// <summary>The key of the command (its TypeGuid attribute); the commands also name it statically.</summary>
+        public Guid TypeGuid => TypeGuidAttribute.FromObject(this).Guid;
 
         public Guid Category => GitCommandCategory.TypeGuid;
 

@@ -27,7 +27,7 @@ namespace PELTELOR.ElreVia.Git.Commands
         public bool TryGetValue<T>(string key, out T value)
         {
             value = default(T);
-            if (!TryGetValue(key, out string text))
+            if (!base.TryGetValue(key, out string text))
             {
                 return false;
             }

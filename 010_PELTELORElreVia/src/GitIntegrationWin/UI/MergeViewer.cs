@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
@@ -53,7 +54,8 @@ namespace PELTELOR.ElreVia.GitIntegrationWin.UI
 
         private static string ValueText(IObject obj, string sValueName)
         {
-            return obj.SerializableValueNames.Contains(sValueName) ? Convert.ToString(obj.GetSerializableValue(sValueName)) : string.Empty;
+            object value = obj.SerializableValueNames.Contains(sValueName) ? obj.GetSerializableValue(sValueName) : null;
+            return value is IEnumerable items && !(value is string) ? string.Join(", ", items.Cast<object>()) : Convert.ToString(value);
         }
     }
 }
