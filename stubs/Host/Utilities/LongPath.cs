@@ -133,7 +133,8 @@ namespace PELTELOR.ElreVia.Utilities
     {
         public static bool Exists(string path) => File.Exists(path);
 
-        public static FileStream Open(string path, FileMode mode) => new FileStream(path, mode);
+        /// <summary>An existing file is opened for reading only, so that several readers (threads) can read it at once.</summary>
+        public static FileStream Open(string path, FileMode mode) => new FileStream(path, mode, mode == FileMode.Open ? FileAccess.Read : FileAccess.ReadWrite, FileShare.Read);
 
         public static FileStream Open(string path, FileMode mode, FileAccess access) => new FileStream(path, mode, access);
 
