@@ -1,5 +1,6 @@
 // Stand-in of the host IDE: serialisation contracts of the object model (PELTELOR.ElreVia.Core.Objects).
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -146,11 +147,14 @@ namespace PELTELOR.ElreVia.Core.Objects
     {
         private const BindingFlags MEMBERS = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 
-        private Dictionary<string, MemberInfo> Members =>
-            GetType().GetMembers(MEMBERS)
+        /// <summary>The [DefaultSerialization] members of each class by value name, found once per class.</summary>
+        private static readonly ConcurrentDictionary<Type, Dictionary<string, MemberInfo>> s_members = new ConcurrentDictionary<Type, Dictionary<string, MemberInfo>>();
+
+        private Dictionary<string, MemberInfo> Members => s_members.GetOrAdd(GetType(), type =>
+            type.GetMembers(MEMBERS)
                 .Where(m => (m is PropertyInfo || m is FieldInfo) && m.GetCustomAttribute<DefaultSerializationAttribute>() != null)
                 .GroupBy(m => m.GetCustomAttribute<DefaultSerializationAttribute>().Name)
-                .ToDictionary(g => g.Key, g => g.First());
+                .ToDictionary(g => g.Key, g => g.First()));
 
         public IEnumerable<string> SerializableValueNames => Members.Keys.ToList();
 
