@@ -59,7 +59,6 @@ namespace PELTELOR.ElreVia.Host
         public IProject CreateProject(string stNewProjectDirectory, string stNewProjectFileName, string stProfileName, Profile profile, IProjectSource source, ProjectAttributes attributes)
         {
             var project = new HostProject(m_nextHandle++, Path.Combine(stNewProjectDirectory, stNewProjectFileName), attributes.HasFlag(ProjectAttributes.ReadOnly));
-            project.Structure.Filling = true;
             void Take(Guid parentGuid, IProjectSourceNode node)
             {
                 project.Structure.Add(parentGuid, node.ObjectGuid, node.GetObject(), node.Name, node.GetProperties(), -1);
@@ -73,7 +72,6 @@ namespace PELTELOR.ElreVia.Host
             {
                 Take(Guid.Empty, root);
             }
-            project.Structure.Filling = false;
             m_projects.Add(project);
             if (!project.ReadOnly)
             {

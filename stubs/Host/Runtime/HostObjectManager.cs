@@ -102,9 +102,6 @@ namespace PELTELOR.ElreVia.Host
 
         public IPSNode[] RootNodes => m_roots.ToArray<IPSNode>();
 
-        /// <summary>Set while a read-only project is filled, so its content can be created.</summary>
-        internal bool Filling { get; set; }
-
         public HostPSNode Find(Guid objectGuid) => m_nodes.TryGetValue(objectGuid, out HostPSNode node) ? node : null;
 
         public IPSNode FindNode(Guid objectGuid, bool bRecursive)
@@ -152,7 +149,7 @@ namespace PELTELOR.ElreVia.Host
 
         private void Change(Action change, string stDescription, ActionContext context = ActionContext.UserAction)
         {
-            if (m_project.ReadOnly && !Filling)
+            if (m_project.ReadOnly)
             {
                 throw new InvalidOperationException($"The project {m_project.Name} is read-only.");
             }
@@ -190,12 +187,9 @@ namespace PELTELOR.ElreVia.Host
             return node;
         }
 
+        /// <summary>Puts a new object into the tree after checking name, GUID and parent (within a change, or while a created project is filled).</summary>
         internal HostPSNode Add(Guid parentObjectGuid, Guid objectGuid, IObject obj, string stName, IObjectProperty[] properties, int nIndex)
         {
-            if (m_project.ReadOnly && !Filling)
-            {
-                throw new InvalidOperationException($"The project {m_project.Name} is read-only.");
-            }
             if (string.IsNullOrWhiteSpace(stName))
             {
                 throw new ArgumentException("An object needs a name.", nameof(stName));
