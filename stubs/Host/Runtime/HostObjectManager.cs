@@ -166,6 +166,14 @@ namespace PELTELOR.ElreVia.Host
 
         private List<HostPSNode> Siblings(HostPSNode parent) => parent?.Children ?? m_roots;
 
+        /// <summary>Puts a node among the parent's children at the index (at the end when out of range).</summary>
+        private void Place(HostPSNode node, HostPSNode parent, int nIndex)
+        {
+            List<HostPSNode> siblings = Siblings(parent);
+            siblings.Insert(nIndex < 0 || nIndex > siblings.Count ? siblings.Count : nIndex, node);
+            node.Parent = parent;
+        }
+
         private void CheckName(HostPSNode parent, string stName, Guid objectGuid)
         {
             HostPSNode existing = Siblings(parent).FirstOrDefault(n => n.ObjectGuid != objectGuid && string.Equals(n.Meta.Name, stName, StringComparison.OrdinalIgnoreCase));
@@ -180,9 +188,8 @@ namespace PELTELOR.ElreVia.Host
         {
             HostPSNode parent = meta.ParentObjectGuid == Guid.Empty ? null : Find(meta.ParentObjectGuid)
                 ?? throw new ArgumentException($"The parent {meta.ParentObjectGuid} of {meta.Name} does not exist.");
-            var node = new HostPSNode(this, meta) { Parent = parent };
-            List<HostPSNode> siblings = Siblings(parent);
-            siblings.Insert(nIndex < 0 || nIndex > siblings.Count ? siblings.Count : nIndex, node);
+            var node = new HostPSNode(this, meta);
+            Place(node, parent, nIndex);
             m_nodes[meta.ObjectGuid] = node;
             return node;
         }
@@ -269,9 +276,7 @@ namespace PELTELOR.ElreVia.Host
                 CheckName(newParent, node.Meta.Name, node.ObjectGuid);
                 HostPSNode oldParent = node.Parent;
                 Siblings(oldParent).Remove(node);
-                List<HostPSNode> siblings = Siblings(newParent);
-                siblings.Insert(nIndex < 0 || nIndex > siblings.Count ? siblings.Count : nIndex, node);
-                node.Parent = newParent;
+                Place(node, newParent, nIndex);
                 node.Meta.ParentObjectGuid = newParentObjectGuid;
                 m_changes.Add(new HostPSChange { Action = PSChangeAction.Moved, AffectedNode = node, OldParentNode = oldParent });
             }, "Move " + node.Meta.Name);
