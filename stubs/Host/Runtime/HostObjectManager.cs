@@ -378,9 +378,11 @@ namespace PELTELOR.ElreVia.Host
 
         public IObjectFactoryManager ObjectFactoryManager { get; } = new NoObjectFactories();
 
+        private static HostProject TryProject(int nProjectHandle) => HostRuntime.Engine?.HostProjects.GetHostProject(nProjectHandle);
+
         private static HostProject Project(int nProjectHandle)
         {
-            return HostRuntime.Engine?.HostProjects.GetHostProject(nProjectHandle)
+            return TryProject(nProjectHandle)
                 ?? throw new ArgumentException($"No project with handle {nProjectHandle} is open.", nameof(nProjectHandle));
         }
 
@@ -396,9 +398,9 @@ namespace PELTELOR.ElreVia.Host
             remove => HostRuntime.Engine.HostProjects.ProjectClosing -= value;
         }
 
-        public bool ExistsProject(int nProjectHandle) => HostRuntime.Engine?.HostProjects.GetHostProject(nProjectHandle) != null;
+        public bool ExistsProject(int nProjectHandle) => TryProject(nProjectHandle) != null;
 
-        public bool ExistsObject(int nProjectHandle, Guid objectGuid) => ExistsProject(nProjectHandle) && Project(nProjectHandle).Structure.Find(objectGuid) != null;
+        public bool ExistsObject(int nProjectHandle, Guid objectGuid) => TryProject(nProjectHandle)?.Structure.Find(objectGuid) != null;
 
         public Guid[] GetAllObjects(int nProjectHandle) => Project(nProjectHandle).Structure.GetAllNodes().Select(n => n.ObjectGuid).ToArray();
 
@@ -408,9 +410,10 @@ namespace PELTELOR.ElreVia.Host
 
         public IMetaObject GetObjectToModify(int nProjectHandle, Guid objectGuid)
         {
-            if (Project(nProjectHandle).ReadOnly)
+            HostProject project = Project(nProjectHandle);
+            if (project.ReadOnly)
             {
-                throw new InvalidOperationException($"The project {Project(nProjectHandle).Name} is read-only.");
+                throw new InvalidOperationException($"The project {project.Name} is read-only.");
             }
             return Node(nProjectHandle, objectGuid).Meta.Copy();
         }
@@ -437,7 +440,7 @@ namespace PELTELOR.ElreVia.Host
         public void MoveObject(int nProjectHandle, Guid objectGuid, Guid newParentObjectGuid, int nIndex)
             => Project(nProjectHandle).Structure.Move(Node(nProjectHandle, objectGuid), newParentObjectGuid, nIndex);
 
-        public IProjectStructure9 GetProjectStructure(int nProjectHandle) => HostRuntime.Engine?.HostProjects.GetHostProject(nProjectHandle)?.Structure;
+        public IProjectStructure9 GetProjectStructure(int nProjectHandle) => TryProject(nProjectHandle)?.Structure;
 
         public IUndoManager GetUndoManager(int nProjectHandle) => Project(nProjectHandle).UndoManager;
 
