@@ -56,7 +56,6 @@ namespace PELTELOR.ElreVia.Core.Objects
         Type ObjectType { get; }
     }
 
-    /// <summary>The description of a project object: name, GUID, parent, properties and its content.</summary>
     /// <summary>A node selected in the project tree.</summary>
     public interface ISVNode
     {
@@ -65,6 +64,7 @@ namespace PELTELOR.ElreVia.Core.Objects
         Type ObjectType { get; }
     }
 
+    /// <summary>The description of a project object: name, GUID, parent, properties and its content.</summary>
     public interface IMetaObject : IMetaObjectStub, IArchivable
     {
         IObject Object { get; }
