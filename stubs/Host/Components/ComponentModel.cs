@@ -327,9 +327,7 @@ namespace PELTELOR.ElreVia.Core.ComponentModel
         {
             public T Create(Guid typeGuid)
             {
-                Type type = ComponentManager.Singleton.TryGetTypeInformation(typeGuid)?.Type
-                    ?? throw new ArgumentException($"No type with TypeGuid {typeGuid} is known.");
-                return (T)CreateInstance(type);
+                return (T)CreateInstance(new AnyTypeInformation().GetType(typeGuid));
             }
         }
 
