@@ -74,8 +74,9 @@ namespace PELTELOR.ElreVia.Views
                 ITextStatusField field = entry.Value;
                 try
                 {
-                    label.Visible = field.Visible;
-                    if (label.Visible)
+                    bool visible = field.Visible;
+                    label.Visible = visible;
+                    if (visible)
                     {
                         label.Text = field.Text;
                         label.ForeColor = field.ForeColor;
