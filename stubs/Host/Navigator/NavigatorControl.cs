@@ -178,14 +178,15 @@ namespace PELTELOR.ElreVia.NavigatorControl
         {
             IProject project = HostRuntime.Engine.Projects.PrimaryProject;
             var objectGuid = (Guid)node.Tag;
-            string text = objectGuid == Guid.Empty ? project.Name : m_objectManager.GetMetaObjectStub(project.Handle, objectGuid).Name;
+            IMetaObjectStub metaObject = objectGuid == Guid.Empty ? null : m_objectManager.GetMetaObjectStub(project.Handle, objectGuid);
+            string text = metaObject == null ? project.Name : metaObject.Name;
             Color foreColor = m_tree.ForeColor;
             Color backColor = m_tree.BackColor;
             FontStyle fontStyle = FontStyle.Regular;
             Icon[] icons = null;
             try
             {
-                if (objectGuid == Guid.Empty)
+                if (metaObject == null)
                 {
                     foreach (NavigatorProjectRenderingCallback callback in m_projectCallbacks)
                     {
@@ -194,7 +195,6 @@ namespace PELTELOR.ElreVia.NavigatorControl
                 }
                 else
                 {
-                    IMetaObjectStub metaObject = m_objectManager.GetMetaObjectStub(project.Handle, objectGuid);
                     foreach (NavigatorRenderingCallback callback in m_renderingCallbacks)
                     {
                         callback(this, metaObject, null, ref text, ref foreColor, ref backColor, ref fontStyle, ref icons);
