@@ -91,14 +91,18 @@ namespace PELTELOR.ElreVia.Host
         {
             IExtendedObject<IScriptProject> project = CreateScriptProject(nProjectHandle);
             var result = new List<IExtendedObject<IScriptObject>>();
-            foreach (IPSNode node in nodes)
+            void Add(IEnumerable<IPSNode> level)
             {
-                result.Add(CreateScriptObject(project, node.ObjectGuid));
-                if (recursive)
+                foreach (IPSNode node in level)
                 {
-                    result.AddRange(ScriptObjects(nProjectHandle, node.GetNodes(), true));
+                    result.Add(CreateScriptObject(project, node.ObjectGuid));
+                    if (recursive)
+                    {
+                        Add(node.GetNodes());
+                    }
                 }
             }
+            Add(nodes);
             return result;
         }
     }
