@@ -66,7 +66,7 @@ namespace PELTELOR.ElreVia.Host
             Controls.Add(menu);
             MainMenuStrip = menu;
 
-            var storage = (HostMessageStorage)ComponentModel.Singleton.GetSharedInstance(typeof(HostMessageStorage));
+            HostMessageStorage storage = HostMessageStorage.Instance;
             foreach (KeyValuePair<IMessageCategory, IMessage> entry in storage.Messages)
             {
                 ShowMessage(entry.Value);

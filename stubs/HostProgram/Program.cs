@@ -10,7 +10,6 @@ using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using PELTELOR.ElreVia.Core.Commands;
-using PELTELOR.ElreVia.Core.ComponentModel;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Messages;
 
@@ -100,8 +99,7 @@ namespace PELTELOR.ElreVia.Host
                 arguments[pair.Substring(0, separator)] = pair.Substring(separator + 1);
             }
             bool failed = false;
-            var storage = (HostMessageStorage)ComponentModel.Singleton.GetSharedInstance(typeof(HostMessageStorage));
-            storage.MessageAdded += (s, e) =>
+            HostMessageStorage.Instance.MessageAdded += (s, e) =>
             {
                 Console.WriteLine(HostMessageStorage.Format(e.Value));
                 failed |= e.Value.Severity == Severity.Error;

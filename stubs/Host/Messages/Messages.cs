@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using PELTELOR.ElreVia.Core.ComponentModel;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Messages;
 using PELTELOR.ElreVia.Core.MessageStorage;
@@ -82,6 +83,9 @@ namespace PELTELOR.ElreVia.Host
     public class HostMessageStorage : IMessageStorage
     {
         private readonly List<KeyValuePair<IMessageCategory, IMessage>> m_messages = new List<KeyValuePair<IMessageCategory, IMessage>>();
+
+        /// <summary>The shared instance, the one the plug-ins get through DI.</summary>
+        public static HostMessageStorage Instance => (HostMessageStorage)ComponentModel.Singleton.GetSharedInstance(typeof(HostMessageStorage));
 
         public event EventHandler<KeyValuePair<IMessageCategory, IMessage>> MessageAdded;
 
