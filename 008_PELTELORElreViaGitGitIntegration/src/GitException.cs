@@ -74,9 +74,6 @@ namespace PELTELOR.ElreVia.Git.GitIntegration
         }
     }
 
-    /// <summary>
-    /// The repository has no commit at its head.
-    /// </summary>
     /// <summary>A request to a server that the server answered with an HTTP error status.</summary>
     [ReleasedClass]
     public class GitHttpException : GitException
@@ -90,6 +87,9 @@ namespace PELTELOR.ElreVia.Git.GitIntegration
         }
     }
 
+    /// <summary>
+    /// The repository has no commit at its head.
+    /// </summary>
     [ReleasedClass]
     public class GitNoHeadTipException : GitException
     {
