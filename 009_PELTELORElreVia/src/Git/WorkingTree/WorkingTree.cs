@@ -562,7 +562,7 @@ namespace PELTELOR.ElreVia.Git.WorkingTree {
 		/// Paths relative to the repository root with '/' separators, as Git names its entries.
 		/// </summary>
 		private string GetRelativePath(IGitNode gitNode) {
-			return GetRelativePath(gitNode.Uri.IsAbsoluteUri ? gitNode.Uri.LocalPath : gitNode.Uri.OriginalString);
+			return GetRelativePath(FileSystemService.GetFilePath(gitNode.Uri));
 		}
 
 		private string GetRelativePath(string path) {
