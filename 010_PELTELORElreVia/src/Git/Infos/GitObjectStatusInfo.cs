@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using PELTELOR.ElreVia.Git.GitIntegration;
+using PELTELOR.ElreVia.GitShared;
 
 namespace PELTELOR.ElreVia.Git.Infos
 {
@@ -20,23 +21,7 @@ namespace PELTELOR.ElreVia.Git.Infos
         public GitObjectStatus GitObjectStatus => GitStatusEntry.GitObjectStatus;
 
         /// <summary>Whether the entry is a change of the index (staged for the next commit).</summary>
-        public bool IsStaged
-        {
-            get
-            {
-                switch (GitObjectStatus)
-                {
-                    case GitObjectStatus.NewInIndex:
-                    case GitObjectStatus.ModifiedInIndex:
-                    case GitObjectStatus.DeletedFromIndex:
-                    case GitObjectStatus.RenamedInIndex:
-                    case GitObjectStatus.TypeChangeInIndex:
-                        return true;
-                    default:
-                        return false;
-                }
-            }
-        }
+        public bool IsStaged => GitObjectStatus.HasIndexState();
     }
 
     /// <summary>The status entries of a project's repository, split into staged and unstaged changes.</summary>
