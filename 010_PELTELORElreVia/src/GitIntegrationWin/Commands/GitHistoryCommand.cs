@@ -5,6 +5,7 @@ using PELTELOR.ElreVia.Git;
 using PELTELOR.ElreVia.Git.Commands;
 using PELTELOR.ElreVia.Git.GitIntegration;
 using PELTELOR.ElreVia.Git.Messages;
+using PELTELOR.ElreVia.Git.Views.GitHistory;
 using PELTELOR.ElreVia.GitIntegrationWin.Properties;
 
 namespace PELTELOR.ElreVia.GitIntegrationWin.Commands
@@ -16,9 +17,6 @@ namespace PELTELOR.ElreVia.GitIntegrationWin.Commands
     [TypeGuid("{1C5F8A3E-9B27-4D60-8F4A-2E7B6D0C9A13}")]
     public class GitHistoryCommand : AbstractGitCommand
     {
-        /// <summary>The TypeGuid of the history view's factory (HistoryViewFactory).</summary>
-        private static readonly Guid HISTORY_VIEW_FACTORY_GUID = new Guid("DC266E37-4E78-4A50-AEA9-698BA8E01F71");
-
         private static readonly string[] BATCH_COMMAND = { "Git", "History" };
 
         public static Guid TypeGuid => ((TypeGuidAttribute)typeof(GitHistoryCommand).GetCustomAttributes(typeof(TypeGuidAttribute), false)[0]).Guid;
@@ -45,7 +43,7 @@ namespace PELTELOR.ElreVia.GitIntegrationWin.Commands
                 return;
             }
             // One history view: the key comes from this command's TypeGuid.
-            var view = APEnvironment.Engine.Frame.OpenView(HISTORY_VIEW_FACTORY_GUID, TypeGuid.GetHashCode().ToString());
+            var view = APEnvironment.Engine.Frame.OpenView(HistoryViewFactory.TypeGuid, TypeGuid.GetHashCode().ToString());
             if (view != null)
             {
                 APEnvironment.Engine.Frame.UpdateCaption(view);
