@@ -136,7 +136,7 @@ namespace PELTELOR.ElreVia.Git.Commands
         /// <summary>Reports an exception of work that nobody awaits as an error in the message view.</summary>
         protected void HandleAsyncException(Exception exception, string sTitle)
         {
-            APEnvironment.MessageStorage.AddMessage(GitMessageCategory.Instance, GitMessage.CreateGitMessage(sTitle + " " + exception.Message, Severity.Error, -1, Guid.Empty));
+            APEnvironment.MessageStorage.AddMessage(GitMessageCategory.Instance, GitMessage.CreateGitMessage(sTitle + " " + exception.Message, Severity.Error));
         }
     }
 }
