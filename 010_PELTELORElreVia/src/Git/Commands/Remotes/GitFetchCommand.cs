@@ -53,7 +53,8 @@ namespace PELTELOR.ElreVia.Git.Commands.Remotes
             }
             catch (GitException ex)
             {
-                // An expected network or login failure is shown to the user; others are rethrown.
+                // An expected network or login failure is shown to the user and ends the command;
+                // any other Git error falls through, as in the clone and the project settings.
                 if (ExceptionService.HandleExpectedExceptions(ex))
                 {
                     return;
