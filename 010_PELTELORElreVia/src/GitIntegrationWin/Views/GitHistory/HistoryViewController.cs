@@ -1,5 +1,5 @@
-using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Git;
+using PELTELOR.ElreVia.Git.Commands;
 using PELTELOR.ElreVia.Git.Views.GitHistory;
 using PELTELOR.ElreVia.GitIntegrationWin.Views.GitHistory;
 
@@ -20,16 +20,9 @@ namespace PELTELOR.ElreVia.GitIntegrationWin.Controller
 
         public HistoryView View { get; }
 
-        /// <summary>-1 when no primary project is open.</summary>
-        private static int GetPrimaryProjectHandle()
-        {
-            IProject primaryProject = APEnvironment.Engine.Projects.PrimaryProject;
-            return primaryProject != null ? primaryProject.Handle : -1;
-        }
-
         public void UpdateModel()
         {
-            Model.Update(APEnvironment.GitIntegration.GitHistory(GetPrimaryProjectHandle()));
+            Model.Update(APEnvironment.GitIntegration.GitHistory(AbstractGitCommand.GetPrimaryProjectHandle()));
         }
 
         /// <summary>The model is read before the view is told, so the view shows the new graph.</summary>
