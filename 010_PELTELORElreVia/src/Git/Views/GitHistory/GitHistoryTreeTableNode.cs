@@ -30,6 +30,9 @@ namespace PELTELOR.ElreVia.Git.Views.GitHistory
 
         public int[] ParentLanes { get; }
 
+        /// <summary>The lanes this row draws: its own and those running past it.</summary>
+        public int LaneCount => Math.Max(Lane + 1, Math.Max(LanesBefore.Length, LanesAfter.Length));
+
         public override object GetValue(int nColumnIndex)
         {
             IGitHistoryCommit commit = GraphNode.Commit;

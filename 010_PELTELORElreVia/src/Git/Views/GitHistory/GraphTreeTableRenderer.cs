@@ -34,7 +34,7 @@ namespace PELTELOR.ElreVia.Git.Views.GitHistory
             var historyNode = (GitHistoryTreeTableNode)node.ModelNode;
             if (nColumnIndex == (int)GitHistoryTreeTableModel.ColumsIndex.Graph)
             {
-                return GetMinWidth(Math.Max(historyNode.Lane + 1, Math.Max(historyNode.LanesBefore.Length, historyNode.LanesAfter.Length)));
+                return GetMinWidth(historyNode.LaneCount);
             }
             return base.GetPreferredWidth(g, node, nColumnIndex) + GetLabels(historyNode).Sum(label => (int)g.MeasureString(label.Item1, GetFont(node)).Width + LABEL_SPACING + 4);
         }

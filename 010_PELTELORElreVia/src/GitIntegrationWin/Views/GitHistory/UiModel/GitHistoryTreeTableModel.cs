@@ -83,7 +83,7 @@ namespace PELTELOR.ElreVia.GitIntegrationWin.Views.GitHistory.UiModel
                 nodes.Add(GitHistoryTreeTableNode.CreateGitHistoryTreeTableNode(graphNode, lane, lanesBefore, lanes.ToArray(), parentLanes.ToArray()));
             }
 
-            LaneCount = nodes.Count == 0 ? 0 : nodes.Max(n => System.Math.Max(n.Lane + 1, System.Math.Max(n.LanesBefore.Length, n.LanesAfter.Length)));
+            LaneCount = nodes.Count == 0 ? 0 : nodes.Max(n => n.LaneCount);
             UnderlyingModel.ClearRootNodes();
             foreach (GitHistoryTreeTableNode node in nodes)
             {
