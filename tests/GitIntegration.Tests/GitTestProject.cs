@@ -71,10 +71,13 @@ namespace GitIntegration.Tests
             return ObjectManager.ExistsObject(Handle, objectGuid) ? ((TextObject)ObjectManager.GetObjectToRead(Handle, objectGuid).Object).Text : null;
         }
 
-        public void SetText(Guid objectGuid, string text)
+        public void SetText(Guid objectGuid, string text) => Modify<TextObject>(Handle, objectGuid, t => t.Text = text);
+
+        /// <summary>Changes an object of a project and stores it through the object manager.</summary>
+        public static void Modify<T>(int handle, Guid objectGuid, Action<T> change)
         {
-            var meta = (IMetaObject6)ObjectManager.GetObjectToModify(Handle, objectGuid);
-            ((TextObject)meta.Object).Text = text;
+            var meta = (IMetaObject6)ObjectManager.GetObjectToModify(handle, objectGuid);
+            change((T)meta.Object);
             ObjectManager.SetObject(meta, true, null);
         }
 

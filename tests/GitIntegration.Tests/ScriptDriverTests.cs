@@ -52,12 +52,7 @@ namespace GitIntegration.Tests
             Core.GitCommit(m_project.Handle, message, "Some Author", "some.author@example.com", false);
         }
 
-        private void ChangeText(string text)
-        {
-            var meta = (IMetaObject6)m_objectManager.GetObjectToModify(m_project.Handle, m_text);
-            ((TextObject)meta.Object).Text = text;
-            m_objectManager.SetObject(meta, true, null);
-        }
+        private void ChangeText(string text) => GitTestProject.Modify<TextObject>(m_project.Handle, m_text, t => t.Text = text);
 
         /// <summary>The lines the script prints.</summary>
         private static string[] Run(string script)

@@ -47,16 +47,9 @@ namespace GitIntegration.Tests
 
         public HostProject Project { get; }
 
-        private static IObjectManager20 ObjectManager => new HostObjectManager();
+        private Guid Add(Guid parent, IObject obj, string name) => GitTestProject.ObjectManager.AddObject(Project.Handle, parent, Guid.Empty, obj, name, -1);
 
-        private Guid Add(Guid parent, IObject obj, string name) => ObjectManager.AddObject(Project.Handle, parent, Guid.Empty, obj, name, -1);
-
-        private void Modify<T>(Guid objectGuid, Action<T> change)
-        {
-            var metaObject = (IMetaObject6)ObjectManager.GetObjectToModify(Project.Handle, objectGuid);
-            change((T)metaObject.Object);
-            ObjectManager.SetObject(metaObject, true, null);
-        }
+        private void Modify<T>(Guid objectGuid, Action<T> change) => GitTestProject.Modify(Project.Handle, objectGuid, change);
 
         public void Dispose()
         {
