@@ -5,7 +5,6 @@ using System.Linq;
 using LibGit2Sharp;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Commands;
-using PELTELOR.ElreVia.Core.ComponentModel;
 using PELTELOR.ElreVia.Git.Commands;
 using PELTELOR.ElreVia.Git.Commands.Remotes;
 using PELTELOR.ElreVia.GitIntegrationWin.Commands;
@@ -24,7 +23,7 @@ namespace GitIntegration.Tests
     {
         private static ICommandManager Commands => HostRuntime.Engine.CommandManager;
 
-        private static HostMessageStorage Messages => (HostMessageStorage)ComponentModel.Singleton.GetSharedInstance(typeof(HostMessageStorage));
+        private static HostMessageStorage Messages => HostMessageStorage.Instance;
 
         private static void Run(Guid command, GitTestProject p, params string[] pairs)
         {

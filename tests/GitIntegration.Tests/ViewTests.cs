@@ -48,7 +48,7 @@ namespace GitIntegration.Tests
 
         private static T Shared<T>()
         {
-            return (T)ComponentModel.Singleton.GetSharedInstance(ComponentModel.Singleton.FindImplementations(typeof(T)).Single());
+            return ComponentModel.Singleton.GetSharedInstances<T>().Single();
         }
 
         /// <summary>The status view's models for the primary project, as its controller reads them.</summary>
@@ -220,9 +220,7 @@ namespace GitIntegration.Tests
         {
             GitTestProject p = CreatePrimary("Navigator");
             p.Commit("First Commit");
-            var window = new MainWindow(p.Project);
-            HostRuntime.Engine.Frame = window;
-            using (window)
+            using (var window = new MainWindow(p.Project))
             {
                 var extension = (NavigatorControlExtension)Shared<INavigatorControlExtension4>();
                 Icon Decoration(Guid objectGuid)

@@ -72,8 +72,7 @@ namespace PELTELOR.ElreVia.Host
     {
         public ICommand GetCommand(Guid commandGuid) => ComponentModel.Singleton.GetSharedInstance<ICommand>(commandGuid);
 
-        public IEnumerable<ICommand> Commands => ComponentModel.Singleton.FindImplementations(typeof(ICommand))
-            .Select(t => (ICommand)ComponentModel.Singleton.GetSharedInstance(t));
+        public IEnumerable<ICommand> Commands => ComponentModel.Singleton.GetSharedInstances<ICommand>();
 
         public IBatchCommand FindBatchCommand(IEnumerable<string> tokens)
         {

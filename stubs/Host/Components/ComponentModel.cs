@@ -162,6 +162,12 @@ namespace PELTELOR.ElreVia.Core.ComponentModel
                 .Where(t => t.IsClass && !t.IsAbstract && service.IsAssignableFrom(t));
         }
 
+        /// <summary>The shared instance of every [TypeGuid] class that implements T.</summary>
+        public IEnumerable<T> GetSharedInstances<T>()
+        {
+            return FindImplementations(typeof(T)).Select(t => (T)GetSharedInstance(t)).ToList();
+        }
+
         private Type FindSingleImplementation(Type service, bool optional)
         {
             var implementations = FindImplementations(service).ToList();

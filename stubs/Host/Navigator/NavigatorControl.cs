@@ -68,9 +68,8 @@ namespace PELTELOR.ElreVia.NavigatorControl
             m_tree.ImageList = m_images;
             m_tree.AfterSelect += OnAfterSelect;
             Controls.Add(m_tree);
-            foreach (Type type in ComponentModel.Singleton.FindImplementations(typeof(INavigatorControlExtension4)))
+            foreach (INavigatorControlExtension4 extension in ComponentModel.Singleton.GetSharedInstances<INavigatorControlExtension4>())
             {
-                var extension = (INavigatorControlExtension4)ComponentModel.Singleton.GetSharedInstance(type);
                 NavigatorRenderingCallback rendering = extension.GetAdditionalRenderingCallback(this);
                 NavigatorProjectRenderingCallback projectRendering = extension.GetProjectRenderingCallback(this);
                 if (rendering != null)

@@ -45,16 +45,11 @@ namespace PELTELOR.ElreVia.Host
         private IExtendedObject<T> Extend<T>(T baseObject) where T : IBaseObject<T>
         {
             var extended = new ExtendedObject<T>(m_python.Operations, baseObject);
-            foreach (IObjectExtender extender in Instances<IObjectExtender>().Where(e => e.ExtendableTypes.Any(t => t.IsAssignableFrom(typeof(T)))))
+            foreach (IObjectExtender extender in ComponentModel.Singleton.GetSharedInstances<IObjectExtender>().Where(e => e.ExtendableTypes.Any(t => t.IsAssignableFrom(typeof(T)))))
             {
                 extended.Extensions.AddRange(extender.GetExtensions(extended));
             }
             return extended;
-        }
-
-        private static IEnumerable<T> Instances<T>()
-        {
-            return ComponentModel.Singleton.FindImplementations(typeof(T)).Select(t => (T)ComponentModel.Singleton.GetSharedInstance(t));
         }
 
         /// <summary>Runs a Python file; what it prints goes to output. A script error is thrown.</summary>
@@ -64,7 +59,7 @@ namespace PELTELOR.ElreVia.Host
             ScriptScope scope = m_python.CreateScope();
             scope.SetVariable("projects", new HostScriptProjects(this));
             var executor = new Executor(scope);
-            foreach (IScriptDriver driver in Instances<IScriptDriver>())
+            foreach (IScriptDriver driver in ComponentModel.Singleton.GetSharedInstances<IScriptDriver>())
             {
                 driver.OnDriverLoad(executor);
             }

@@ -52,12 +52,12 @@ namespace PELTELOR.ElreVia.Views
         {
             ShowItemToolTips = true;
             Items.Add(new ToolStripStatusLabel { Spring = true });
-            foreach (Type type in ComponentModel.Singleton.FindImplementations(typeof(ITextStatusField)))
+            foreach (ITextStatusField field in ComponentModel.Singleton.GetSharedInstances<ITextStatusField>())
             {
                 var label = new ToolStripStatusLabel { AutoSize = false, BorderSides = ToolStripStatusLabelBorderSides.Left, TextAlign = ContentAlignment.MiddleLeft };
                 label.DoubleClickEnabled = true;
                 label.DoubleClick += OnFieldDoubleClick;
-                m_fields[label] = (ITextStatusField)ComponentModel.Singleton.GetSharedInstance(type);
+                m_fields[label] = field;
                 Items.Add(label);
             }
             m_timer.Tick += (s, e) => RefreshFields();
