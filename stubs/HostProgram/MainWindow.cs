@@ -32,7 +32,7 @@ namespace PELTELOR.ElreVia.Host
         {
             HostRuntime.Engine.Frame = this;
             m_navigator = new HostNavigatorControl { Dock = DockStyle.Fill };
-            Text = "ElreVia Host – " + project.Name;
+            Text = "ElreVia Host" + (project == null ? "" : " – " + project.Name);
             Size = new Size(1200, 800);
             foreach (DockingPosition position in new[] { DockingPosition.Left, DockingPosition.Bottom, DockingPosition.Document })
             {

@@ -1,7 +1,8 @@
 // Stand-in of the host IDE: the host program.
-// Usage: ElreViaHost PROJECT                        the main window
-//        ElreViaHost PROJECT TOKEN… [KEY=VALUE…]    batch mode: runs the command of the tokens
-//        ElreViaHost PROJECT --script FILE.py       runs a script
+// Usage: ElreViaHost [PROJECT]                        the main window
+//        ElreViaHost [PROJECT] TOKEN… [KEY=VALUE…]    batch mode: runs the command of the tokens
+//        ElreViaHost [PROJECT] --script FILE.py       runs a script
+// PROJECT is the first argument when it ends in .project; without it no project is open.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -20,11 +21,6 @@ namespace PELTELOR.ElreVia.Host
         [STAThread]
         public static int Main(string[] args)
         {
-            if (args.Length < 1)
-            {
-                Console.Error.WriteLine("Usage: ElreViaHost PROJECT [TOKEN… [KEY=VALUE…] | --script FILE.py]");
-                return 2;
-            }
             try
             {
                 HostRuntime.Start(AppDomain.CurrentDomain.BaseDirectory);
@@ -36,17 +32,22 @@ namespace PELTELOR.ElreVia.Host
                 {
                     Console.WriteLine($"System instance {instance.GetType().GetCustomAttribute<SystemInterfaceAttribute>().Name} ({instance.GetType().FullName})");
                 }
-                HostProject project = HostRuntime.Engine.HostProjects.OpenProject(args[0], primary: true);
-                Console.WriteLine($"Primary project {project}");
-                int script = Array.IndexOf(args, "--script");
-                if (script > 0 && script + 1 < args.Length)
+                HostProject project = null;
+                if (args.Length > 0 && args[0].EndsWith(".project", StringComparison.OrdinalIgnoreCase))
                 {
-                    return RunScript(args[script + 1]);
+                    project = HostRuntime.Engine.HostProjects.OpenProject(args[0], primary: true);
+                    Console.WriteLine($"Primary project {project}");
                 }
-                string[] tokens = args.Skip(1).Where(a => !a.Contains('=')).ToArray();
+                string[] rest = args.Skip(project == null ? 0 : 1).ToArray();
+                int script = Array.IndexOf(rest, "--script");
+                if (script >= 0 && script + 1 < rest.Length)
+                {
+                    return RunScript(rest[script + 1]);
+                }
+                string[] tokens = rest.Where(a => !a.Contains('=')).ToArray();
                 if (tokens.Length > 0)
                 {
-                    return RunBatch(project, tokens, args.Skip(1).Where(a => a.Contains('=')));
+                    return RunBatch(project, tokens, rest.Where(a => a.Contains('=')));
                 }
                 Application.EnableVisualStyles();
                 Application.Run(new MainWindow(project));
@@ -77,8 +78,8 @@ namespace PELTELOR.ElreVia.Host
 
         /// <summary>
         /// Batch mode: runs the command whose batch tokens are given with the KEY=VALUE pairs and
-        /// the primary project's handle, prints each message the plug-in adds and any exception,
-        /// saves the project. Failure (exit 1): an exception or an error message.
+        /// the primary project's handle (if one is open), prints each message the plug-in adds and
+        /// any exception, saves the project. Failure (exit 1): an exception or an error message.
         /// </summary>
         private static int RunBatch(HostProject project, string[] tokens, IEnumerable<string> pairs)
         {
@@ -92,7 +93,11 @@ namespace PELTELOR.ElreVia.Host
                 }
                 return 2;
             }
-            var arguments = new Dictionary<string, string> { { BatchArguments.PrimaryProjectHandleKey, project.Handle.ToString() } };
+            var arguments = new Dictionary<string, string>();
+            if (project != null)
+            {
+                arguments[BatchArguments.PrimaryProjectHandleKey] = project.Handle.ToString();
+            }
             foreach (string pair in pairs)
             {
                 int separator = pair.IndexOf('=');
@@ -114,7 +119,7 @@ namespace PELTELOR.ElreVia.Host
                 Console.Error.WriteLine($"{ex.GetType().FullName}: {ex.Message}");
                 failed = true;
             }
-            if (!project.ReadOnly && HostRuntime.Engine.Projects.GetProjectByHandle(project.Handle) != null)
+            if (project != null && !project.ReadOnly && HostRuntime.Engine.Projects.GetProjectByHandle(project.Handle) != null)
             {
                 project.Save();
             }

@@ -122,6 +122,33 @@ namespace GitIntegration.Tests
         }
 
         [Fact]
+        public void BatchCloneWithoutAProjectIsRefusedByTheLicenceRuleOnly()
+        {
+            string folder = HostFixture.NewFolder("Clone Batch");
+            Repository.Init(Path.Combine(folder, "Remote"), true);
+            IProject previous = HostRuntime.Engine.Projects.PrimaryProject;
+            HostRuntime.Engine.HostProjects.SetPrimaryProject(null);
+            TextWriter error = Console.Error;
+            var written = new StringWriter();
+            Console.SetError(written);
+            int exitCode;
+            try
+            {
+                exitCode = Program.Main(new[] { "Git", "Clone", GitCloneCommand.PROJECT_LOCATION_KEY + "=" + folder, GitCloneCommand.PROJECT_NAME_KEY + "=Clone.project",
+                    AbstractGitRemoteCommand.REMOTE_URL_KEY + "=" + new Uri(Path.Combine(folder, "Remote")).AbsoluteUri,
+                    AbstractGitCommand.GIT_PROJECT_STORAGE_PATH_KEY + "=" + Path.Combine(folder, "Clone Repository") });
+            }
+            finally
+            {
+                Console.SetError(error);
+                HostRuntime.Engine.HostProjects.SetPrimaryProject(previous);
+            }
+
+            Assert.Equal(1, exitCode);
+            Assert.Contains("GitException: Permission denied: Rule '3'", written.ToString());
+        }
+
+        [Fact]
         public void FetchTakesTheNamedRemote()
         {
             GitTestProject p = GitTestProject.Create("Fetch Batch");
