@@ -65,15 +65,22 @@ namespace GitIntegration.Tests
         public void StatusViewShowsTheIndexChangesAsStagedAndTheWorkingTreeChangesAsUnstaged()
         {
             GitTestProject p = CreatePrimary("Status View");
+            Guid third = p.Add("Third Text", "three");
             string tip = p.Commit("First Commit").ShaString;
             p.SetText(p.First, "staged");
             Trees.GitAdd(p.Handle, new[] { p.Node(p.First) });
             p.SetText(p.Second, "unstaged");
-            StatusViewModel viewModel = ReadStatus(out _);
+            p.SetText(third, "unstaged");
+            using (var view = new StatusView())
+            {
+                view.RequestModelUpdate();
+                StatusViewModel viewModel = view.ViewModel;
 
-            Assert.Equal(new[] { Tuple.Create(p.First, GitObjectStatus.ModifiedInIndex) }, viewModel.StagedChanges.Select(c => Tuple.Create(c.GitNode.ObjectGuid, c.GitObjectStatus)));
-            Assert.Equal(new[] { Tuple.Create(p.Second, GitObjectStatus.ModifiedInWorkdir) }, viewModel.UnstagedChanges.Select(c => Tuple.Create(c.GitNode.ObjectGuid, c.GitObjectStatus)));
-            Assert.Equal(new[] { "master", tip.Substring(0, 7) }, new[] { viewModel.HeadBranchName, viewModel.HeadTipSha });
+                Assert.Equal(new[] { Tuple.Create(p.First, GitObjectStatus.ModifiedInIndex) }, viewModel.StagedChanges.Select(c => Tuple.Create(c.GitNode.ObjectGuid, c.GitObjectStatus)));
+                Assert.Equal(new[] { p.Second, third }.OrderBy(g => g).Select(g => Tuple.Create(g, GitObjectStatus.ModifiedInWorkdir)), viewModel.UnstagedChanges.Select(c => Tuple.Create(c.GitNode.ObjectGuid, c.GitObjectStatus)).OrderBy(t => t.Item1));
+                Assert.Equal(new[] { "master", tip.Substring(0, 7) }, new[] { viewModel.HeadBranchName, viewModel.HeadTipSha });
+                Assert.Equal(new[] { "Staged Changes (1)", "Unstaged Changes (2)" }, new[] { "m_grpBoxStagedChanges", "m_grpBoxUnstagedChanges" }.Select(name => view.Controls.Find(name, true).Single().Text));
+            }
             p.Close();
         }
 

@@ -141,7 +141,7 @@ namespace PELTELOR.ElreVia.GitIntegrationWin.Views.Status {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Staged Changes (0).
+        ///   Looks up a localized string similar to Staged Changes ({0}).
         /// </summary>
         internal static string UI_Status_View_Caption_StagedChanges0 {
             get {
@@ -150,7 +150,7 @@ namespace PELTELOR.ElreVia.GitIntegrationWin.Views.Status {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Unstaged Changes (0).
+        ///   Looks up a localized string similar to Unstaged Changes ({0}).
         /// </summary>
         internal static string UI_Status_View_Caption_UnstagedChanges0 {
             get {
