@@ -76,7 +76,7 @@ namespace PELTELOR.ELREVIA.Git.SelectionVerificationHook
                 // nothing is added and the scan result is discarded.
                 if (imagePoolObjectList.Any() && embeddedFileObjectDict.Any())
                 {
-                    SortedSet<IGitVirtualProjectNode> requestedNodes = RequestNodes(imagePoolObjectList, embeddedFileObjectDict);
+                    SortedSet<IGitVirtualProjectNode> requestedNodes = RequestNodes(imagePoolObjectList, embeddedFileObjectDict, gitSelectionVerificationParameters.Request);
 
                     // Nothing is added unless at least one linked image pool or file was already
                     // requested; linked pairs that the user never touched stay out. For example, a
@@ -130,18 +130,20 @@ namespace PELTELOR.ELREVIA.Git.SelectionVerificationHook
 
         /// <summary>
         /// Every pool is checked against every file id, so the cost is the pool count times the
-        /// file count. The set's comparer keeps a node from appearing twice when it is linked more
-        /// than once.
+        /// file count. A linked pair is taken only when its pool or its file is requested. The
+        /// set's comparer keeps a node from appearing twice when it is linked more than once.
         /// </summary>
-        private static SortedSet<IGitVirtualProjectNode> RequestNodes(LList<ImagePoolObjectWrapper> imagePoolObjectList, LDictionary<string, IGitVirtualProjectNode> embeddedFileObjectDict)
+        private static SortedSet<IGitVirtualProjectNode> RequestNodes(LList<ImagePoolObjectWrapper> imagePoolObjectList, LDictionary<string, IGitVirtualProjectNode> embeddedFileObjectDict, IEnumerable<IGitVirtualProjectNode> request)
         {
+            SortedSet<IGitVirtualProjectNode> requestSet = new SortedSet<IGitVirtualProjectNode>(request, ms_projectNodeComparer);
             SortedSet<IGitVirtualProjectNode> requestedNodeSet = new SortedSet<IGitVirtualProjectNode>(ms_projectNodeComparer);
 
             foreach (var imagePoolObjectWrapper in imagePoolObjectList)
             {
                 foreach (var fileId in embeddedFileObjectDict.Keys)
                 {
-                    if (imagePoolObjectWrapper.ContainsFileID(fileId))
+                    if (imagePoolObjectWrapper.ContainsFileID(fileId) &&
+                        (requestSet.Contains(imagePoolObjectWrapper.ImagePoolObjectNode) || requestSet.Contains(embeddedFileObjectDict[fileId])))
                     {
                         requestedNodeSet.Add(imagePoolObjectWrapper.ImagePoolObjectNode);
                         requestedNodeSet.Add(embeddedFileObjectDict[fileId]);

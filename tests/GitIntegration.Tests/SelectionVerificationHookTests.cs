@@ -16,7 +16,8 @@ namespace GitIntegration.Tests
     /// A project bound to a repository (through the core's working trees, below the licence check):
     /// a visualization with its global text list and image pool committed and then modified, and,
     /// added after the commit, a second visualization, files with an external link and an image
-    /// pool, and a device with a fixed and a free connector, a slot and its logic.
+    /// pool, a file of the global image pool, and a device with a fixed and a free connector, a
+    /// slot and its logic.
     /// </summary>
     public sealed class HookProject : IDisposable
     {
@@ -38,6 +39,7 @@ namespace GitIntegration.Tests
             Add(Guid.Empty, new EmbeddedFile(), "Logo.png");
             Add(Guid.Empty, new EmbeddedFile(), "Arrow.png");
             Add(Guid.Empty, new ImagePool { FileIds = { "Logo.png", "Arrow.png" } }, "Icons");
+            Add(Guid.Empty, new EmbeddedFile(), "Splash.png");
             Guid drive = Add(Guid.Empty, new Device(), "Drive");
             Add(drive, new ExplicitConnector(), "Fixed Port");
             Add(drive, new Connector(), "Bus");
