@@ -327,17 +327,17 @@ namespace PELTELOR.ElreVia.Git.Services
         /// <param name="sDestinationPath">The directory to copy to.</param>
         public static void CopyDirectory(string sSourcePath, string sDestinationPath)
         {
-            // Both paths are normalized so that the Replace calls below map source prefixes onto
+            // Both paths are normalized so that the code below maps the source prefix onto
             // the destination consistently.
             sSourcePath = Path.GetFullPath(sSourcePath);
             sDestinationPath = Path.GetFullPath(sDestinationPath);
 
             // Directories are created before files are copied, so every target folder exists.
-            // Replace rewrites every occurrence of the source text, not only the prefix.
+            // Only the source prefix is rewritten, never later occurrences of the source text.
             foreach (var directoryPath in Directory.GetDirectories(sSourcePath, "*",
                 SearchOption.AllDirectories))
             {
-                var destinationDirectoryPath = directoryPath.Replace(sSourcePath, sDestinationPath);
+                var destinationDirectoryPath = Path.Combine(sDestinationPath, directoryPath.Substring(sSourcePath.Length).TrimStart(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar));
                 if (!Directory.Exists(destinationDirectoryPath))
                 {
                     Directory.CreateDirectory(destinationDirectoryPath);
@@ -347,7 +347,7 @@ namespace PELTELOR.ElreVia.Git.Services
             foreach (var filePath in Directory.GetFiles(sSourcePath, "*",
                 SearchOption.AllDirectories))
             {
-                var destinationFilePath = filePath.Replace(sSourcePath, sDestinationPath);
+                var destinationFilePath = Path.Combine(sDestinationPath, filePath.Substring(sSourcePath.Length).TrimStart(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar));
                 // Existing destination files are overwritten.
                 AuthFile.Copy(filePath, destinationFilePath, true);
             }

@@ -309,9 +309,8 @@ namespace PELTELOR.ElreVia.Git.Services
             //Now Create all of the directories
             foreach (string dirPath in Directory.GetDirectories(sSourcePath, "*", SearchOption.AllDirectories))
             {
-                // Replace swaps every occurrence of the source path, not only the leading one;
-                // this assumes the source path does not occur again inside the tree.
-                string dirPathDestination = dirPath.Replace(sSourcePath, sDestinationPath);
+                // Only the leading source path is swapped, never later occurrences of it.
+                string dirPathDestination = Path.Combine(sDestinationPath, dirPath.Substring(sSourcePath.Length).TrimStart(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar));
                 if (!Directory.Exists(dirPathDestination))
                 {
                     Directory.CreateDirectory(dirPathDestination);
@@ -321,7 +320,7 @@ namespace PELTELOR.ElreVia.Git.Services
             //Copy all the files & Replaces any files with the same name
             foreach (string path in Directory.GetFiles(sSourcePath, "*", SearchOption.AllDirectories))
             {
-                string destinationFilePath = path.Replace(sSourcePath, sDestinationPath);
+                string destinationFilePath = Path.Combine(sDestinationPath, path.Substring(sSourcePath.Length).TrimStart(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar));
                 // The last argument overwrites files that already exist at the destination.
                 AuthFile.Copy(path, destinationFilePath, true);
             }
