@@ -84,12 +84,13 @@ namespace PELTELOR.ElreVia.Git.WorkingTree.GitRepository
                     return string.Empty;
                 }
                 string msg = _gitCommit.Message;
-                // The first line ends at the first CRLF. For example, "Fix\r\nDetails" gives
-                // "Fix". With no CRLF the whole message is returned.
-                int idx = msg.IndexOf("\r\n");
+                // The first line ends at the first line feed, without a preceding carriage return.
+                // For example, "Fix\r\nDetails" or "Fix\nDetails" gives
+                // "Fix". With no line break the whole message is returned.
+                int idx = msg.IndexOf('\n');
                 if (idx != -1)
                 {
-                    return msg.Substring(0, idx);
+                    return msg.Substring(0, idx).TrimEnd('\r');
                 }
 
                 return msg;
