@@ -59,9 +59,9 @@ namespace PELTELOR.ElreVia.Git.WorkingTree.GitRepository
 
             if (null == gitNode)
             {
-                // Without a node, parentSha and oldNode are dropped as well, so ParentSha and
-                // OldGitNode stay null.
-                return new GitTreeEntryChanges(treeEntryChanges);
+                // Without a node, Name and ObjectType fall back to empty or null values, while
+                // parentSha and oldNode are still kept.
+                return new GitTreeEntryChanges(treeEntryChanges, parentSha, null, oldNode);
             }
 
             return new GitTreeEntryChanges(treeEntryChanges, parentSha, gitNode, oldNode);
