@@ -97,9 +97,12 @@ namespace GitIntegration.Tests
             var archive = new MemoryStream();
             category.SaveArchiveItem(p.Handle, category.GetArchiveItemIds(p.Handle).Single(), archive);
             string target = Path.Combine(HostFixture.NewFolder("Extracted Archive"), "Extracted Repository");
-            ((IGitProjectArchiveService)category).RegisterExtractionTargetPromptCallback(() => target);
+            ((IGitProjectArchiveService)category).RegisterExtractionTargetPromptCallback(() => null);
             try
             {
+                archive.Position = 0;
+                Assert.False(category.ExtractArchiveItem(p.Project.Path, "Git Repository", archive, null));
+                ((IGitProjectArchiveService)category).RegisterExtractionTargetPromptCallback(() => target);
                 archive.Position = 0;
                 Assert.True(category.ExtractArchiveItem(p.Project.Path, "Git Repository", archive, null));
             }

@@ -126,6 +126,10 @@ namespace PELTELOR.ElreVia.Git.WorkingTree
       string workingTreePath = PromptForProjectArchiveExtractionTarget();
       if (ArchiveItemID.WORKING_TREE == stArchiveItemId)
       {
+        if (string.IsNullOrEmpty(workingTreePath))
+        {
+          return false;
+        }
         try
         {
           ExtractWorkingTree(workingTreePath, stream);
