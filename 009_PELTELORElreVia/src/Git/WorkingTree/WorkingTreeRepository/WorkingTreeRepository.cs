@@ -173,8 +173,8 @@ namespace PELTELOR.ElreVia.Git.WorkingTree.WorkingTreeRepository
                     // Only reports incomplete nodes; they are still added to the project.
                     CheckForIncompleteDeserialization(gsIgitNode);
                     IList<VirtualPSNodeImpl> virtualPSNodeList = VirtualPSNodeImpl.CreateVirtualPSNodeList(gsIgitNode);
-                    // Workspace and project-info nodes are taken out of the list and merged into
-                    // the existing objects, since adding them again would duplicate objects that
+                    // Workspace, project-info and info-folder nodes are taken out of the list and merged
+                    // into the existing objects, since adding them again would duplicate objects that
                     // were never removed.
                     VirtualPSNodeImpl workspace = virtualPSNodeList.FirstOrDefault(delegate (VirtualPSNodeImpl vpsNode) { return vpsNode.ObjectGuid.Equals(Constants.GUID_WORKSPACEOBJECT); });
                     if (workspace != null)
@@ -185,6 +185,14 @@ namespace PELTELOR.ElreVia.Git.WorkingTree.WorkingTreeRepository
                     if (psProjectInfo != null)
                     {
                         ReplaceObject(virtualPSNodeList, psProjectInfo);
+                    }
+                    foreach (Guid keptFolderGuid in new[] { Constants.GUID_PROJECTINFOFOLDEROBJECT, Constants.GUID_LIBRARYINFOFOLDEROBJECT })
+                    {
+                        VirtualPSNodeImpl keptFolder = virtualPSNodeList.FirstOrDefault(delegate (VirtualPSNodeImpl vpsNode) { return vpsNode.ObjectGuid.Equals(keptFolderGuid); });
+                        if (keptFolder != null)
+                        {
+                            ReplaceObject(virtualPSNodeList, keptFolder);
+                        }
                     }
 
                     List<IVirtualPSRoot<VirtualPSNodeImpl>> rootNodes = new List<IVirtualPSRoot<VirtualPSNodeImpl>>();
