@@ -506,13 +506,12 @@ namespace PELTELOR.ElreVia.Git.WorkingTree {
 			var source = this[projectHandle].FullPath;
 			var sourceFiles = LongPathDirectory.GetFiles(source, "*", SearchOption.AllDirectories);
 			foreach (var s in sourceFiles) {
-				// Destination paths are built by plain string replacement of the source root, so
-				// every occurrence of the source text in a file path is rewritten, not only the
-				// leading prefix.
-				var dest = s.Replace(source, destination);
+				// Destination paths are built by rewriting the leading source root only, never later
+				// occurrences of the source text in a file path.
+				var dest = Path.Combine(destination, s.Substring(source.Length).TrimStart(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar));
 				// Strips the file name to get the target directory; missing directories are
 				// created before each copy because LongPathFile.Copy does not create them.
-				var currentDestinationDir = dest.Replace(Path.GetFileName(dest), "");
+				var currentDestinationDir = dest.Substring(0, dest.Length - Path.GetFileName(dest).Length);
 				if (!LongPathDirectory.Exists(currentDestinationDir)) {
 					LongPathDirectory.CreateDirectory(currentDestinationDir, true, false);
 				}
