@@ -85,6 +85,15 @@ namespace GitIntegration.Tests
             }
             Trees.Resynchronize(p.Handle);
             Assert.Equal("one", p.Text(p.First));
+            string secondFile = p.FileOf(p.Second);
+            GitTestProject.ObjectManager.RemoveObject(p.Handle, p.Second);
+            p.Add("Second Text", "in the way");
+            using (var repository = new Repository(p.Repository))
+            {
+                repository.CheckoutPaths("HEAD", new[] { secondFile }, new CheckoutOptions { CheckoutModifiers = CheckoutModifiers.Force });
+            }
+            Assert.Contains("an object named 'Second Text' exists already", Assert.Throws<GitException>(() => Trees.Resynchronize(p.Handle)).Message);
+            File.Delete(secondFile);
 
             string moved = Path.Combine(HostFixture.NewFolder("Moved Repository"), "Moved Here");
             Assert.Throws<ArgumentException>(() => Trees.GitMoveRepository(p.Handle, "Relative Folder"));

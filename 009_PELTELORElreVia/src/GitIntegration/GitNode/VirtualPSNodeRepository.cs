@@ -61,9 +61,9 @@ namespace PELTELOR.ElreVia.GitIntegration.GitNode
             {
                 if (addResult.ExceptionDuringAddition != null)
                 {
-                    // A failed addition is wrapped and the loop goes on, so a failure leaves that
-                    // node without a project node while later results are still bound.
-                    GitException.WrapException(addResult.ExceptionDuringAddition);
+                    // A failed addition is wrapped and thrown, so the remaining results are not
+                    // bound.
+                    throw GitException.WrapException(addResult.ExceptionDuringAddition);
                 }
                 else
                 {
