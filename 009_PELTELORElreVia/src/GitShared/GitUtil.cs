@@ -134,9 +134,14 @@ namespace PELTELOR.ElreVia.GitShared
 
     public int GetHashCode(Uri obj)
     {
-      // Hashes with Uri.GetHashCode while equality ignores case, so two Uris that compare equal
-      // here may still hash differently.
-      return (17 * 23) + (null == obj ? 1 : obj.GetHashCode());
+      // Hashes the same form that CompareUri compares, without regard to case, so Uris that
+      // compare equal here hash the same.
+      if (null == obj)
+        return (17 * 23) + 1;
+      string form = obj.IsAbsoluteUri
+        ? obj.GetComponents(UriComponents.SerializationInfoString, UriFormat.UriEscaped)
+        : obj.OriginalString;
+      return (17 * 23) + StringComparer.OrdinalIgnoreCase.GetHashCode(form);
     }
     #endregion IEqualityComparer<Uri> Members
 

@@ -21,8 +21,9 @@ namespace PELTELOR.ElreVia.GitIntegration.SelectionVerificationHooks
 		{
 			unchecked
 			{
+				// Hashes the Uri as UriComparer does, so nodes that Compare finds equal hash the same.
 				// Nodes without a URI all hash to the same value, 17 * 23 + 1 = 392.
-				return 17 * 23 + (null != obj.Uri ? obj.Uri.GetHashCode() : 1);
+				return 17 * 23 + (null != obj.Uri ? UriComparer.CreateUriComparer().GetHashCode(obj.Uri) : 1);
 			}
 		}
 
