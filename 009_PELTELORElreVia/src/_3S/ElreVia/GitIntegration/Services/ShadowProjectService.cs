@@ -24,8 +24,7 @@ namespace PELTELOR.ElreVia.GitIntegration.Services
     public class ShadowProjectService
     {
         /// <summary>
-        /// The placeholder takes the count of open shadow projects, so closing one can make a later
-        /// project reuse a file name still in use.
+        /// The placeholder takes a new guid, so each shadow project gets a file name of its own.
         /// </summary>
         private const string TEMPORARY_PROJECT_FILE = @"temporary{0}.project";
         private readonly Dictionary<int, IProject> m_tmpHandles = new Dictionary<int, IProject>();
@@ -76,7 +75,7 @@ namespace PELTELOR.ElreVia.GitIntegration.Services
             var dataSource = new ProjectDataSource(cachedNodes);
 
             var tmpProject = ((IProjects5) APEnvironment.Engine.Projects).CreateProject(temporaryProjectDir,
-                string.Format(TEMPORARY_PROJECT_FILE, m_tmpHandles.Count),
+                string.Format(TEMPORARY_PROJECT_FILE, Guid.NewGuid().ToString("N")),
                 APEnvironment.ProfileName, APEnvironment.Profile, dataSource, ProjectAttributes.ReadOnly);
 
             m_tmpHandles.Add(tmpProject.Handle, tmpProject);
@@ -333,7 +332,7 @@ namespace PELTELOR.ElreVia.GitIntegration.Services
             var dataSource = new ProjectDataSource(gitNodes.Where(node => !node.IsNull).ToLList());
 
             var tmpProject = ((IProjects5) APEnvironment.Engine.Projects).CreateProject(temporaryProjectDir,
-                string.Format(TEMPORARY_PROJECT_FILE, m_tmpHandles.Count),
+                string.Format(TEMPORARY_PROJECT_FILE, Guid.NewGuid().ToString("N")),
                 APEnvironment.ProfileName, APEnvironment.Profile, dataSource, ProjectAttributes.ReadOnly);
 
             m_tmpHandles.Add(tmpProject.Handle,tmpProject);
