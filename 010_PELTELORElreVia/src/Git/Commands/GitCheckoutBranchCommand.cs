@@ -283,7 +283,12 @@ namespace PELTELOR.ElreVia.Git.Commands
 				// The new branch starts at the current HEAD, not at any remote;
 				// EnsureHasRepositoryHead makes this dereference valid.
 				var newBranch = APEnvironment.GitIntegration.GitBranchCopy(nProjectHandle, gitBranchCollection.CurrentRepositoryHead.CanonicalName, sBranchName, false);
-				return APEnvironment.GitIntegration.GitCheckoutBranch(nProjectHandle, newBranch.CanonicalName, bForce, progressCallback);
+				try {
+					return APEnvironment.GitIntegration.GitCheckoutBranch(nProjectHandle, newBranch.CanonicalName, bForce, progressCallback);
+				} catch {
+					APEnvironment.GitIntegration.GitBranchDelete(nProjectHandle, newBranch.CanonicalName, true);
+					throw;
+				}
 			} finally {
 				progressCallback?.Finish();
 			}
@@ -312,10 +317,15 @@ namespace PELTELOR.ElreVia.Git.Commands
 				EnsureBranchNotExisting(sBranchName, gitBranchCollection);
 
 				IGitBranch newBranch = APEnvironment.GitIntegration.GitBranchCopy(nProjectHandle, idBranch.CanonicalName, sBranchName, false);
-				// Tracking is set before checkout so the checked-out branch already has its
-				// upstream.
-				APEnvironment.GitIntegration.GitBranchTrack(nProjectHandle, sBranchName, idBranch.CanonicalName);
-				return APEnvironment.GitIntegration.GitCheckoutBranch(nProjectHandle, newBranch.CanonicalName, bForce, progressCallback);
+				try {
+					// Tracking is set before checkout so the checked-out branch already has its
+					// upstream.
+					APEnvironment.GitIntegration.GitBranchTrack(nProjectHandle, sBranchName, idBranch.CanonicalName);
+					return APEnvironment.GitIntegration.GitCheckoutBranch(nProjectHandle, newBranch.CanonicalName, bForce, progressCallback);
+				} catch {
+					APEnvironment.GitIntegration.GitBranchDelete(nProjectHandle, newBranch.CanonicalName, true);
+					throw;
+				}
 			} finally {
 				progressCallback?.Finish();
 			}
