@@ -86,6 +86,7 @@ namespace PELTELOR.ElreVia.Git.Services
             var sGitFilePath = LongPath.Combine(sDirectoryPath, sGitFileName);
             using (var stream = LongPathFile.Open(sGitFilePath, FileMode.OpenOrCreate, FileAccess.Write, FileShare.None, 1024, FileOptions.None))
             {
+                stream.SetLength(0);
                 using (var writer = new StreamWriter(stream, GIT_FILE_ENCODING))
                 {
                     writer.Write(sGitFileContent);
@@ -136,6 +137,7 @@ namespace PELTELOR.ElreVia.Git.Services
             var sGitFilePath = LongPath.Combine(sDirectoryPath, sGitFileName);
             using (var fileStream = LongPathFile.Open(sGitFilePath, FileMode.OpenOrCreate, FileAccess.Write, FileShare.None, 1024, FileOptions.None))
             {
+                fileStream.SetLength(0);
                 stream.CopyTo(fileStream);
             }
         }
