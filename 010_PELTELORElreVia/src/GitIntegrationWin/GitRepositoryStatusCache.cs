@@ -202,7 +202,17 @@ namespace PELTELOR.ElreVia.GitIntegrationWin
       var gitStatusTask = CreateSuspendedGitStatusTaskAsync(nProjectHandle);
       gitStatusTask.ConfigureAwait(false);
       gitStatusTask.ContinueWith(
-        updatedStatus => { APEnvironment.Engine.InvokeInPrimaryThread(new System.Action(() => { Update(nProjectHandle, updatedStatus.Result); }), null, true); }, taskScheduler);
+        updatedStatus =>
+        {
+          // A failed or cancelled status keeps what the cache holds; reading Exception marks the
+          // failure as observed.
+          if (updatedStatus.IsFaulted || updatedStatus.IsCanceled)
+          {
+            _ = updatedStatus.Exception;
+            return;
+          }
+          APEnvironment.Engine.InvokeInPrimaryThread(new System.Action(() => { Update(nProjectHandle, updatedStatus.Result); }), null, true);
+        }, taskScheduler);
       // Started only after the continuation is attached.
       gitStatusTask.Start();
     }
