@@ -86,6 +86,7 @@ namespace PELTELOR.ElreVia.GitIntegrationWin.UI
             // The empty-destination error is shown up front, before any typing. It is replaced or
             // cleared on the first text change.
             this._errorPvdr.SetError(this._txtBxDestination, Strings.Error_Empty_Destination);
+            this._btnOK.Enabled = false;
 
             // Lets the user create a new folder from the browser as the move destination.
             this._fbdDestination.ShowNewFolderButton = true;
