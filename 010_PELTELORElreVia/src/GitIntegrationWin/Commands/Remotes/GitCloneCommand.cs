@@ -184,7 +184,7 @@ namespace PELTELOR.ElreVia.GitIntegrationWin.Commands.Remotes
             ref string sourceUrl, 
             ref string gitProjectStoragePath)
         {
-            bool cancelled = false;
+            bool confirmed = false;
             using (GitCloneParameters checkoutParams = new GitCloneParameters())
             {
                 if (checkoutParams.ShowDialog(APEnvironment.FrameForm) == DialogResult.OK)
@@ -205,13 +205,11 @@ namespace PELTELOR.ElreVia.GitIntegrationWin.Commands.Remotes
                         sourceUrl = UtilsService.PathToUrl(checkoutParams.SourceUrl);
                     }
 
-                    // Despite its name, this flag is true when the user confirmed the dialog with
-                    // OK.
-                    cancelled = true;
+                    confirmed = true;
                 }
             }
 
-            return cancelled;
+            return confirmed;
         }
         /// <summary>
         /// Core implementation of git clone
