@@ -180,8 +180,7 @@ namespace PELTELOR.ElreVia.Git.Commands
       dialog.PreselectGitRemote(sRemoteName);
 
       // The validation result is returned but not used by the caller.
-      bool bSuccess = dialog.ValidateParameters();
-      return bSuccess;
+      return dialog.ValidateParameters();
     }
 
     #endregion ... Helper Methods ...

@@ -186,8 +186,7 @@ namespace PELTELOR.ElreVia.Git.Commands
       dialog.PreselectGitBranch(sBranchName);
       dialog.PreselectRemoteBranch(sTrackedBranchName);
 
-      bool bSuccess = dialog.ValidateParameters();
-      return bSuccess;
+      return dialog.ValidateParameters();
     }
 
     #endregion ... Helper Methods ...

@@ -170,8 +170,7 @@ namespace PELTELOR.ElreVia.Git.Commands
 						return false;
 					}
 
-					var bHasWorkingObject = APEnvironment.GitIntegration.HasGitWorkingObject(nProjectHandle, svNode.ObjectGuid);
-					return bHasWorkingObject;
+					return APEnvironment.GitIntegration.HasGitWorkingObject(nProjectHandle, svNode.ObjectGuid);
 				default:
 					return false;
 			}

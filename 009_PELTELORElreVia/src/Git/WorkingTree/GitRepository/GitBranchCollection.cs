@@ -128,8 +128,7 @@ namespace PELTELOR.ElreVia.Git.WorkingTree.GitRepository
             if (null == branchCollection)
                 throw new ArgumentNullException("branchCollection");
 
-            GitBranchCollection gitBranchCollection = new GitBranchCollection(branchCollection);
-            return gitBranchCollection;
+            return new GitBranchCollection(branchCollection);
         }
 
         #endregion static methods

@@ -121,8 +121,7 @@ namespace PELTELOR.ElreVia.Git.WorkingTree.GitRepository
         {
             if (null == commit)
                 throw new ArgumentNullException("commit");
-            GitCommit gitCommit = new GitCommit(commit, objectGuid);
-            return gitCommit;
+            return new GitCommit(commit, objectGuid);
         }
 
         #endregion constructors

@@ -22,8 +22,7 @@ namespace PELTELOR.ElreVia.Git.WorkingTree.WorkingTreeRepository
                 throw new ArgumentException("fullPath: '" + fullPath + "' is not a valid full path.");
             }
             LongPathDirectory.CreateDirectory(fullPath, true, false);
-            IWorkingTreeRepository ret = new WorkingTreeRepository(projectHandle, fullPath);
-            return ret;
+            return new WorkingTreeRepository(projectHandle, fullPath);
         }
     }
 }
