@@ -24,15 +24,6 @@ namespace PELTELOR.ElreVia.Git.WorkingTree.GitRepository
         {
         }
 
-        /// <summary>
-        /// Used when no node is known, so Name, ObjectType and the other node-based members return
-        /// empty or null values.
-        /// </summary>
-        private GitTreeEntryChanges(TreeEntryChanges treeEntryChanges)
-        {
-            _treeEntryChanges = treeEntryChanges;
-        }
-
         private GitTreeEntryChanges(
             TreeEntryChanges treeEntryChanges,
             string parentSha, 
@@ -57,13 +48,8 @@ namespace PELTELOR.ElreVia.Git.WorkingTree.GitRepository
                 throw new ArgumentNullException("treeEntryChanges");
             }
 
-            if (null == gitNode)
-            {
-                // Without a node, Name and ObjectType fall back to empty or null values, while
-                // parentSha and oldNode are still kept.
-                return new GitTreeEntryChanges(treeEntryChanges, parentSha, null, oldNode);
-            }
-
+            // Without a node, Name and ObjectType fall back to empty or null values, while parentSha
+            // and oldNode are still kept.
             return new GitTreeEntryChanges(treeEntryChanges, parentSha, gitNode, oldNode);
         }
 
