@@ -38,6 +38,18 @@ namespace PELTELOR.ElreVia.Git.WorkingTree.WorkingTreeRepository
 
         private readonly object resyncLock = new object();
 
+        /// <summary>
+        /// The objects a forced resynchronization keeps, because removing them fails; their content
+        /// is overwritten from the files instead.
+        /// </summary>
+        private static readonly Guid[] keptObjectGuids =
+        {
+            Constants.GUID_WORKSPACEOBJECT,
+            Constants.GUID_PROJECTINFOOBJECT,
+            Constants.GUID_PROJECTINFOFOLDEROBJECT,
+            Constants.GUID_LIBRARYINFOFOLDEROBJECT
+        };
+
         public WorkingTreeRepository(int projectHandle, string fullPath) : base(projectHandle, fullPath)
         {
 
@@ -156,12 +168,8 @@ namespace PELTELOR.ElreVia.Git.WorkingTree.WorkingTreeRepository
                     ISet<IPSNode> ps9RemoveSet = new HashSet<IPSNode>();
                     foreach (IPSNode node in structure.GetAllNodes())
                     {
-                        // These four objects are kept because removing them fails; their content
-                        // is instead overwritten by ReplaceObject below.
-                        if (node.ObjectGuid == Constants.GUID_WORKSPACEOBJECT ||
-                            node.ObjectGuid == Constants.GUID_PROJECTINFOOBJECT ||
-                            node.ObjectGuid == Constants.GUID_PROJECTINFOFOLDEROBJECT ||
-                            node.ObjectGuid == Constants.GUID_LIBRARYINFOFOLDEROBJECT)
+                        // The kept objects' content is instead overwritten by ReplaceObject below.
+                        if (keptObjectGuids.Contains(node.ObjectGuid))
                             continue;
 
                         ps9RemoveSet.Add(node);
@@ -173,25 +181,14 @@ namespace PELTELOR.ElreVia.Git.WorkingTree.WorkingTreeRepository
                     // Only reports incomplete nodes; they are still added to the project.
                     CheckForIncompleteDeserialization(gsIgitNode);
                     IList<VirtualPSNodeImpl> virtualPSNodeList = VirtualPSNodeImpl.CreateVirtualPSNodeList(gsIgitNode);
-                    // Workspace, project-info and info-folder nodes are taken out of the list and merged
-                    // into the existing objects, since adding them again would duplicate objects that
-                    // were never removed.
-                    VirtualPSNodeImpl workspace = virtualPSNodeList.FirstOrDefault(delegate (VirtualPSNodeImpl vpsNode) { return vpsNode.ObjectGuid.Equals(Constants.GUID_WORKSPACEOBJECT); });
-                    if (workspace != null)
+                    // The kept objects' nodes are taken out of the list and merged into the existing
+                    // objects, since adding them again would duplicate objects that were never removed.
+                    foreach (Guid keptObjectGuid in keptObjectGuids)
                     {
-                        ReplaceObject(virtualPSNodeList, workspace);
-                    }
-                    VirtualPSNodeImpl psProjectInfo = virtualPSNodeList.FirstOrDefault(delegate (VirtualPSNodeImpl vpsNode) { return vpsNode.ObjectGuid.Equals(Constants.GUID_PROJECTINFOOBJECT); });
-                    if (psProjectInfo != null)
-                    {
-                        ReplaceObject(virtualPSNodeList, psProjectInfo);
-                    }
-                    foreach (Guid keptFolderGuid in new[] { Constants.GUID_PROJECTINFOFOLDEROBJECT, Constants.GUID_LIBRARYINFOFOLDEROBJECT })
-                    {
-                        VirtualPSNodeImpl keptFolder = virtualPSNodeList.FirstOrDefault(delegate (VirtualPSNodeImpl vpsNode) { return vpsNode.ObjectGuid.Equals(keptFolderGuid); });
-                        if (keptFolder != null)
+                        VirtualPSNodeImpl keptObject = virtualPSNodeList.FirstOrDefault(delegate (VirtualPSNodeImpl vpsNode) { return vpsNode.ObjectGuid.Equals(keptObjectGuid); });
+                        if (keptObject != null)
                         {
-                            ReplaceObject(virtualPSNodeList, keptFolder);
+                            ReplaceObject(virtualPSNodeList, keptObject);
                         }
                     }
 
