@@ -9,6 +9,8 @@ namespace PELTELOR.ElreVia.GitIntegration.SelectionVerificationHooks
 	[TypeGuid("{1482CF02-7767-4A6A-8DD3-B6B6B0777360}")]
 	public sealed class GitVirtualProjectNodeComparer : IGitVirtualProjectNodeComparer
 	{
+		private static readonly UriComparer ms_uriComparer = UriComparer.CreateUriComparer();
+
 		public GitVirtualProjectNodeComparer() { }
 		private GitVirtualProjectNodeComparer(GitVirtualProjectNodeComparer gitVirtualProjectNodeComparer) { }
 
@@ -23,7 +25,7 @@ namespace PELTELOR.ElreVia.GitIntegration.SelectionVerificationHooks
 			{
 				// Hashes the Uri as UriComparer does, so nodes that Compare finds equal hash the same.
 				// Nodes without a URI all hash to the same value, 17 * 23 + 1 = 392.
-				return 17 * 23 + (null != obj.Uri ? UriComparer.CreateUriComparer().GetHashCode(obj.Uri) : 1);
+				return 17 * 23 + (null != obj.Uri ? ms_uriComparer.GetHashCode(obj.Uri) : 1);
 			}
 		}
 
