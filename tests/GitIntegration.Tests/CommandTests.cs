@@ -7,6 +7,7 @@ using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Commands;
 using PELTELOR.ElreVia.Git.Commands;
 using PELTELOR.ElreVia.Git.Commands.Remotes;
+using PELTELOR.ElreVia.Git.GitIntegration;
 using PELTELOR.ElreVia.GitIntegrationWin.Commands;
 using PELTELOR.ElreVia.GitIntegrationWin.Commands.Remotes;
 using PELTELOR.ElreVia.GitIntegrationWin.Commands.Status;
@@ -78,6 +79,9 @@ namespace GitIntegration.Tests
             Assert.Equal("True", answers[PromptResult.Yes]);
             Assert.Equal("False", answers[PromptResult.No]);
             Assert.Null(answers[PromptResult.Cancel]);
+            int count = Messages.Messages.Count;
+            Assert.Throws<GitException>(() => Run(GitDeinitCommand.TypeGuid, p));
+            Assert.Equal(count, Messages.Messages.Count);
             p.Close();
         }
 

@@ -135,8 +135,6 @@ namespace PELTELOR.ElreVia.Git.GitIntegration
 		{
 			try
 			{
-				// Unlike most members here, a failure in deinit is wrapped but not rethrown. The
-				// caller sees no exception.
 				if (APEnvironment.InterlockDecisionsService.CheckWithUpdate(InterlockAction.Deinit, true))
 				{
 					// Listeners are told before the repository is removed, so they can still query
@@ -156,6 +154,7 @@ namespace PELTELOR.ElreVia.Git.GitIntegration
 			catch (Exception ex)
 			{
 				GitException.WrapException(ex);
+				throw;
 			}
 		}
 
