@@ -102,6 +102,9 @@ namespace GitIntegration.Tests
             Assert.Equal(2, history.Count);
             Assert.Contains(history, text => text.StartsWith(p.TipOf("master")));
             p.Close();
+            GitTestProject plain = GitTestProject.Create("Log Batch", init: false);
+            Assert.StartsWith("Git Log Failed!", Assert.Single(MessagesDuring(() => Run(GitLogCommand.TypeGuid, plain))));
+            plain.Close();
         }
 
         [Fact]

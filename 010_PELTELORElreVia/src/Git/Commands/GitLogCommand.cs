@@ -121,8 +121,8 @@ namespace PELTELOR.ElreVia.Git.Commands
 			// A missing, unparsable or empty guid all fall back to the full project log.
 			bool bResult = (argumentsDictionary.TryGetValue(OBJECT_GUID_KEY, out sObjectGuid) && (Guid.TryParse(sObjectGuid, out objectGuid)) && (objectGuid != Guid.Empty));
 
-			// Not awaited: ExecuteBatch returns before the log is shown, and exceptions from the
-			// task are not seen here.
+			// Not awaited: ExecuteBatch returns before the log is shown, and errors are handled
+			// inside GitLogAsyncWrapper.
 			GitLogAsyncWrapper(nProjectHandle, bResult ? objectGuid : Guid.Empty);
 		}
 
@@ -206,19 +206,24 @@ namespace PELTELOR.ElreVia.Git.Commands
 			// storage instead of a view.
 			bool hasGUI = APEnvironment.Engine.Frame != null;
 
-			IGitCommitLog gitCommitLog = null;
-			if (hasGUI) {
-				gitCommitLog = await GitLogAsync(nProjectHandle, objectGuid);
-			} else {
-				var emptyGuid = Guid.Empty;
-				gitCommitLog = emptyGuid.Equals(objectGuid) ? APEnvironment.GitIntegration.GitLog(nProjectHandle) : APEnvironment.GitIntegration.GitLog(nProjectHandle, objectGuid);
-			}
+			try {
+				IGitCommitLog gitCommitLog = null;
+				if (hasGUI) {
+					gitCommitLog = await GitLogAsync(nProjectHandle, objectGuid);
+				} else {
+					var emptyGuid = Guid.Empty;
+					gitCommitLog = emptyGuid.Equals(objectGuid) ? APEnvironment.GitIntegration.GitLog(nProjectHandle) : APEnvironment.GitIntegration.GitLog(nProjectHandle, objectGuid);
+				}
 
-			var gitCommitInfoList = GitCommitInfoList.CreateGitCommitInfoList(nProjectHandle, objectGuid, gitCommitLog);
-			if (hasGUI) {
-				ShowLogView(gitCommitInfoList);
-			} else {
-				ShowMessages(gitCommitInfoList);
+				var gitCommitInfoList = GitCommitInfoList.CreateGitCommitInfoList(nProjectHandle, objectGuid, gitCommitLog);
+				if (hasGUI) {
+					ShowLogView(gitCommitInfoList);
+				} else {
+					ShowMessages(gitCommitInfoList);
+				}
+			} catch (Exception e) {
+				// Nobody awaits this task, so an exception that escaped would go unobserved.
+				HandleAsyncException(e, "Git Log Failed!");
 			}
 		}
 
