@@ -240,6 +240,11 @@ namespace GitIntegration.Tests
             Assert.Equal(new[] { "theirs", "ours", "merged" }, conflicted.Select(p.Text));
             IGitCommit merge = p.Commit("Merge Commit");
             Assert.Equal(2, Trees.GitHistory(p.Handle).Nodes.Single(n => n.Commit.Sha == merge.ShaString).Parents.Count);
+
+            p.CommitOn("Rename-Branch", "Rename Commit", () => GitTestProject.ObjectManager.RenameObject(p.Handle, p.First, "Clash"));
+            p.Add("Clash", "sibling");
+            p.Commit("Sibling Commit");
+            Assert.Contains("an object named 'Clash' exists already", Assert.Throws<GitException>(() => Trees.GitMergeBranch(p.Handle, "Rename-Branch")).Message);
             p.Close();
         }
 

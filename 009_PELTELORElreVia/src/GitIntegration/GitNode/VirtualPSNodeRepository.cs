@@ -203,8 +203,14 @@ namespace PELTELOR.ElreVia.GitIntegration.GitNode
                 }
             }
 
-            // Unlike Add, failures in the addition results are not examined here.
-            ps.AddMultipleObjects(roots, null, true, ActionContext.RestoreProject);
+            foreach (IVirtualPSNodeAdditionResult<VirtualPSNodeImpl> addResult in ps.AddMultipleObjects(roots, null, true, ActionContext.RestoreProject))
+            {
+                if (addResult.ExceptionDuringAddition != null)
+                {
+                    // As in Add, a failed addition is wrapped and thrown.
+                    throw GitException.WrapException(addResult.ExceptionDuringAddition);
+                }
+            }
         }
 
         /// <summary>
