@@ -162,6 +162,19 @@ namespace GitIntegration.Tests
             Assert.Equal(5, history.Count);
             Assert.Single(history.Nodes, n => n.Parents.Count == 2);
             Assert.Contains(history.Nodes, n => n.Commit.BranchTipLabels.Contains("refs/heads/Side-Branch"));
+
+            Trees.GitBranchCopy(p.Handle, "master", "topic");
+            p.CommitOn("topic", "Topic Commit", () => p.SetText(p.Second, "topic"));
+            p.SetText(p.First, "again");
+            p.Commit("Fourth Commit");
+            Trees.GitBranchCopy(p.Handle, "master", "feature");
+            Trees.GitCheckoutBranch(p.Handle, "feature", false);
+            Trees.GitMergeBranch(p.Handle, "topic");
+            Trees.GitCheckoutBranch(p.Handle, "master", false);
+            p.SetText(p.First, "once more");
+            p.Commit("Fifth Commit");
+            Trees.GitMergeBranch(p.Handle, "feature");
+            Assert.Equal("refs/heads/topic", Trees.GitHistory(p.Handle).Nodes.Single(n => n.Commit.ShortMessage == "Topic Commit").Commit.Branch);
             p.Close();
         }
 

@@ -215,10 +215,8 @@ namespace PELTELOR.ElreVia.Git.WorkingTree.GitRepository
                         {
                             HandleOtherParents(repo, ref commits, evaluatedBranches, parent);
                         }
-                        // Set only after a parent that was not yet present, so if the first parent
-                        // was already recorded, the next new parent is treated as the first.
-                        first = false;
                     }
+                    first = false;
                 }
             }
         }
