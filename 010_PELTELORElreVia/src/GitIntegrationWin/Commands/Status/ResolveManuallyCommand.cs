@@ -52,7 +52,7 @@ namespace PELTELOR.ElreVia.GitIntegrationWin.Commands.Status
 		{
 		    // The incoming side is looked up by the node's own project handle and path, not by the
 		    // handle passed in.
-		    var mergeTheirsNode = APEnvironment.GitIntegration.GetConflictingTheirsGitNode(gitNode.ProjectHandle, gitNode.Uri.AbsolutePath);
+		    var mergeTheirsNode = APEnvironment.GitIntegration.GetConflictingTheirsGitNode(gitNode.ProjectHandle, gitNode.Uri.LocalPath);
 
             // The using block disposes the window once the modal dialog closes, whatever the
             // outcome.
