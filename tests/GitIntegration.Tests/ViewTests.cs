@@ -71,7 +71,8 @@ namespace GitIntegration.Tests
             Trees.GitAdd(p.Handle, new[] { p.Node(p.First) });
             p.SetText(p.Second, "unstaged");
             p.SetText(third, "unstaged");
-            using (var view = new StatusView())
+            StatusView view;
+            using (view = new StatusView())
             {
                 view.RequestModelUpdate();
                 StatusViewModel viewModel = view.ViewModel;
@@ -81,6 +82,8 @@ namespace GitIntegration.Tests
                 Assert.Equal(new[] { "master", tip.Substring(0, 7) }, new[] { viewModel.HeadBranchName, viewModel.HeadTipSha });
                 Assert.Equal(new[] { "Staged Changes (1)", "Unstaged Changes (2)" }, new[] { "m_grpBoxStagedChanges", "m_grpBoxUnstagedChanges" }.Select(name => view.Controls.Find(name, true).Single().Text));
             }
+            HostRuntime.Engine.HostProjects.SetPrimaryProject(null);
+            Assert.Equal(2, view.Model.UnstagedChanges.Count);
             p.Close();
         }
 
@@ -199,6 +202,12 @@ namespace GitIntegration.Tests
             GitRemoteTreeTableNode remote = Rows<GitRemoteTreeTableNode>(remoteViewModel.GitRemoteModel).Single();
             Assert.Equal(new[] { "origin", url }, new[] { remote.GetValue(0), remote.GetValue(1) });
             Assert.Equal(p.Repository, settingsModel.GitProjectSettingsModel.GitProjectStoragePath);
+
+            var view = new RemoteView();
+            view.RequestModelUpdate();
+            view.Dispose();
+            HostRuntime.Engine.HostProjects.SetPrimaryProject(null);
+            Assert.Single(view.Model.GitRemotes);
             p.Close();
         }
 

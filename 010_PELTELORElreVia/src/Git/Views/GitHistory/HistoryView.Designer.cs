@@ -22,6 +22,11 @@ namespace PELTELOR.ElreVia.Git.Views.GitHistory
             {
                 components.Dispose();
             }
+            // The publisher outlives the view, so its subscriptions go with the view.
+            if (disposing)
+            {
+                UnsubscribeFromObservables();
+            }
             base.Dispose(disposing);
         }
 

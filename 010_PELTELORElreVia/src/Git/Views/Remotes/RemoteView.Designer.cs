@@ -5,6 +5,10 @@ namespace PELTELOR.ElreVia.Git.Views.Remotes {
             if (disposing && (components != null)) {
                 components.Dispose();
             }
+            // The publisher outlives the view, so its subscriptions go with the view.
+            if (disposing) {
+                this.UnsubscribeFromObservables();
+            }
             base.Dispose(disposing);
         }
 

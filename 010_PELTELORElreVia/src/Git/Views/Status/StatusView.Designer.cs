@@ -17,6 +17,11 @@ namespace PELTELOR.ElreVia.Git.Views.Status
             {
                 components.Dispose();
             }
+            // The publisher outlives the view, so its subscriptions go with the view.
+            if (disposing)
+            {
+                UnsubscribeFromObservables();
+            }
             base.Dispose(disposing);
         }
 
