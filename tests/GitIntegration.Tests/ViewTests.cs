@@ -1,8 +1,10 @@
 using System;
 using System.Diagnostics;
 using System.Drawing;
+using System.IO;
 using System.Linq;
 using System.Threading;
+using System.Windows.Forms;
 using LibGit2Sharp;
 using PELTELOR.ElreVia.Controls.Controls;
 using PELTELOR.ElreVia.Core.ComponentModel;
@@ -19,6 +21,7 @@ using PELTELOR.ElreVia.Git.Views.Status.TreeTableModels;
 using PELTELOR.ElreVia.Git.WorkingTree;
 using PELTELOR.ElreVia.GitIntegrationWin;
 using PELTELOR.ElreVia.GitIntegrationWin.Controller;
+using PELTELOR.ElreVia.GitIntegrationWin.UI;
 using PELTELOR.ElreVia.GitIntegrationWin.Views.GitHistory;
 using PELTELOR.ElreVia.GitIntegrationWin.Views.Status;
 using PELTELOR.ElreVia.Host;
@@ -229,6 +232,23 @@ namespace GitIntegration.Tests
             Assert.IsType<GitBranchCommand>(field.DoubleClickCommand);
             p.Close();
             Assert.False(field.Visible);
+        }
+
+        [Fact]
+        public void RecoveryPromptConfirmsClosingOrRemovingWhateverTheOldPathButUsesOnlyAValidPath()
+        {
+            string file = Path.Combine(HostFixture.NewFolder("Recovery Prompt"), "Some Repository");
+            File.WriteAllText(file, "not a folder");
+            using (var prompt = new ProjectStorageRecoveryPrompt())
+            {
+                Control Find(string name) => prompt.Controls.Find(name, true).Single();
+                Find("_txtBxRepositoryPath").Text = file;
+                Assert.True(Find("_btnOK").Enabled);
+                ((RadioButton)Find("_rdBtnExistingRepoPath")).Checked = true;
+                Assert.False(Find("_btnOK").Enabled);
+                ((RadioButton)Find("_rdBtnDeinit")).Checked = true;
+                Assert.True(Find("_btnOK").Enabled);
+            }
         }
 
         [Fact]

@@ -103,8 +103,8 @@ namespace PELTELOR.ElreVia.GitIntegrationWin.UI
             oldRepositoryPath = oldRepositoryPath ?? string.Empty;
             dialog.SetDescriptionText(oldRepositoryPath, workingTreeAlreadyInUse);
 
-            // This assignment raises OnTextChanged, so the OK button and error icon reflect the
-            // old path from the start.
+            // This assignment raises OnTextChanged, so the error icon (and, for the path option,
+            // the OK button) reflect the old path from the start.
             dialog._txtBxRepositoryPath.Text = oldRepositoryPath;
 
             var dlgResult = dialog.ShowDialog(APEnvironment.FrameForm); // use the main window as parent
@@ -123,7 +123,8 @@ namespace PELTELOR.ElreVia.GitIntegrationWin.UI
         }
 
         /// <summary>
-        /// Validates the repository path and enables the OK button only for a valid path.
+        /// Validates the repository path. Only the new repository path option needs a valid path
+        /// for the OK button; the other options can always be confirmed.
         /// </summary>
         /// <param name="sender">Sender of the event.</param>
         /// <param name="e">Event arguments.</param>
@@ -141,7 +142,7 @@ namespace PELTELOR.ElreVia.GitIntegrationWin.UI
             {
                 var errorMsg = UiRepresentation.GetLocalizedText(result);
                 this._errorPvdr.SetError(this._txtBxRepositoryPath, errorMsg);
-                this._btnOK.Enabled = false;
+                this._btnOK.Enabled = this.SelectedRecoveryStrategy != GitRecoveryStrategy.SelectNewRepositoryPath;
             }
 
         }
@@ -160,6 +161,7 @@ namespace PELTELOR.ElreVia.GitIntegrationWin.UI
                 this.SelectedRecoveryStrategy = GitRecoveryStrategy.CancelLoadingProject;
                 this._btnNewRepositoryPathSelect.Enabled = false;
                 this._txtBxRepositoryPath.Enabled = false;
+                this._btnOK.Enabled = true;
             }
         }
 
@@ -175,6 +177,7 @@ namespace PELTELOR.ElreVia.GitIntegrationWin.UI
                 this.SelectedRecoveryStrategy = GitRecoveryStrategy.ContinueLoadingProject;
                 this._btnNewRepositoryPathSelect.Enabled = false;
                 this._txtBxRepositoryPath.Enabled = false;
+                this._btnOK.Enabled = true;
             }
         }
 
@@ -192,6 +195,7 @@ namespace PELTELOR.ElreVia.GitIntegrationWin.UI
                 this.SelectedRecoveryStrategy = GitRecoveryStrategy.SelectNewRepositoryPath;
                 this._btnNewRepositoryPathSelect.Enabled = true;
                 this._txtBxRepositoryPath.Enabled = true;
+                this.OnTextChanged(sender, e);
             }
         }
 
