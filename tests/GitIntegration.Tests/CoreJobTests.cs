@@ -251,6 +251,7 @@ namespace GitIntegration.Tests
             GitTestProject.Git.ResolveConflict(p.Handle, third);
             Assert.False(Trees.HasConflicts(p.Handle));
             Assert.Equal(new[] { "theirs", "ours", "merged" }, conflicted.Select(p.Text));
+            Assert.Contains("is not conflicted", Assert.Throws<ArgumentException>(() => GitTestProject.Git.ResolveConflictUsingOurs(p.Handle, p.Node(p.First))).Message);
             IGitCommit merge = p.Commit("Merge Commit");
             Assert.Equal(2, Trees.GitHistory(p.Handle).Nodes.Single(n => n.Commit.Sha == merge.ShaString).Parents.Count);
 

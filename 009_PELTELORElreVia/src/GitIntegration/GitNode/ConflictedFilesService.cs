@@ -60,9 +60,12 @@ namespace PELTELOR.ElreVia.GitIntegration.GitNode
         private static Stream GetConflictedObjectStream(GitRepository gitRepository, string relativePath, ConflictedObjectKind objectKind)
         {
             var gitResolveRepository = gitRepository.Repository;
+            // As in resolving by object, a path that is not conflicted is refused.
+            var conflict = gitResolveRepository.Index.Conflicts[FileSystemService.UnifyPathSeparatorToUnix(relativePath)]
+                ?? throw new System.ArgumentException($"{nameof(relativePath)}: '{relativePath}' is not conflicted.");
             var conflictedEntry = objectKind == ConflictedObjectKind.Ours
-                ? gitResolveRepository.Index.Conflicts[FileSystemService.UnifyPathSeparatorToUnix(relativePath)].Ours
-                : gitResolveRepository.Index.Conflicts[FileSystemService.UnifyPathSeparatorToUnix(relativePath)].Theirs;
+                ? conflict.Ours
+                : conflict.Theirs;
 
             var conflictedObject = conflictedEntry == null
                 ? null
