@@ -38,9 +38,7 @@ namespace PELTELOR.ElreVia.GitIntegration.GitNode
             string relativeFilePath;
             if (LongPath.IsPathRooted(fullFilePath))
             {
-                // The index lookup uses the relative path in lowercase, which assumes the conflict
-                // entry is stored with a lowercase path.
-                relativeFilePath = FileSystemService.MakeRelative(fullFilePath, workingDirectoryPath).ToLowerInvariant();
+                relativeFilePath = FileSystemService.MakeRelative(fullFilePath, workingDirectoryPath);
             }
             else
             {
